@@ -199,6 +199,7 @@ namespace AnasysSheet
             // including the tuplet grids, scales from it.
             var midifile = new MidiFile(MidiPath);
             out_ticks = midifile.Quarternote;
+            out_tempo = (int)midifile.Tempolist[0].Tempo;
             // Tips sharing a start tick are kept together under one key, so a chord can carry one
             // tip per note.
             foreach (var midiEvent in midifile.HandTip)
@@ -982,8 +983,8 @@ namespace AnasysSheet
                         bool is_Islegato = false;
                         var LY_Ticks_List = initLY_Ticks(note.Numerator * out_ticks * 4 / note.Denominator, out_ticks);
                         // The per-bar grid replaces the field lt, because CorrectLegato_* walk lt
-                        // and must see groups for this bar's length. The next hand note that
-                        // starts a new tick replaces it again.
+                        // and must see groups for this bar's length. The next note that starts a
+                        // new tick replaces it again.
                         lt = LY_Ticks_List;
                         foreach (var ly in LY_Ticks_List)
                         {
@@ -1120,6 +1121,7 @@ namespace AnasysSheet
                     var is_Islegato = false;
                     var notetype = NoteType.NullNote;
                     var LY_Ticks_List = initLY_Ticks(note.Numerator * out_ticks * 4 / note.Denominator, out_ticks);
+                    lt = LY_Ticks_List;
                     foreach (var ly in LY_Ticks_List)
                     {
                         notetype = ly.notetype;
@@ -1474,6 +1476,12 @@ namespace AnasysSheet
                             {
                                 var tipe = note.Notetype;
                                 double sticks = 0;
+                                // Tuplet copies take their length from Duration rather than
+                                // Notetype.
+                                if (note.Number == -2)
+                                {
+                                    tipe = note.Duration;
+                                }
                                 var et_sticks = 0;
                                 if (j + 1 >= lis.Count)
                                 {
@@ -1516,8 +1524,8 @@ namespace AnasysSheet
                             {
                                 var tipe = note.Notetype;
                                 double sticks = 0;
-                                // Foot tuplet copies take their length from Duration rather than
-                                // Notetype; hands have no such step.
+                                // Tuplet copies take their length from Duration rather than
+                                // Notetype, as for hands.
                                 if (note.Number == -2)
                                 {
                                     tipe = note.Duration;
@@ -1577,12 +1585,11 @@ namespace AnasysSheet
                         var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
                         var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
                         var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        // First two filled: the test only ever sets false, so this layout never
-                        // makes a Quarter3 group. N_next null is tested before its StartTime is
-                        // read.
+                        // First two filled: the next note must be at least 4 * ticks / 3 after
+                        // slot 1. N_next null is tested before its StartTime is read.
                         if ((first_element.Compare(N_pre) && N_next == null) || (first_element.Compare(N_pre) && N_next.StartTime - sencond_element.StartTime >= (4 * ticks / 3)))
                         {
-                            is_legato = false;
+                            is_legato = true;
                         }
                     }
                     else if ((!dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (dic_midinote.ContainsKey(ly.times[2] + _start_time)))
@@ -1623,9 +1630,10 @@ namespace AnasysSheet
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
                         var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        // Slots 0 and 2 filled: the test compares the first note with its own
-                        // successor, so the outcome rests on MidiNote.Compare.
-                        if (first_element.Compare(N_next))
+                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
+                        // Slots 0 and 2 filled: a triplet only if slot 2 is the first note's
+                        // successor.
+                        if (N_next.Compare(thrid_element))
                         {
                             is_legato = true;
                         }
@@ -1679,9 +1687,7 @@ namespace AnasysSheet
                         {
                             var _bar = Get_Bar(bid);
                             int st_time = _bar.StartTime + t;
-                            // The Quarter3 placeholder takes its absolute-time argument from the
-                            // tick; the other kinds pass 0.
-                            var _note = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, st_time, 0, 0, 4);
+                            var _note = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_note);
                         }
                     }
@@ -2907,6 +2913,7 @@ namespace AnasysSheet
 
 
             var Thetime = -1;
+            var Thebar = -1;
             int _Q = 0;
             foreach (var note in Original_notes)
             {
@@ -2916,14 +2923,16 @@ namespace AnasysSheet
                 // Quarterid is the 1-based beat within the bar. Example: a note at 5500 in a bar
                 // starting at 5280 with beat 240 gets 220 / 240 + 1 = 1.
                 note.Quarterid = (int)((index - nownote.StartTime) / nownote.Quarternote) + 1;
-                if (note.Quarterid == Thetime)
+                // Qnum numbers the notes within their beat from 1.
+                if (note.Quarterid == Thetime && note.Barid == Thebar)
                 {
-                    // Both branches increment, so Qnum is just the running note index from 1.
                     note.Qnum = ++_Q;
                 }
                 else
                 {
                     Thetime = note.Quarterid;
+                    Thebar = note.Barid;
+                    _Q = 0;
                     note.Qnum = ++_Q;
                 }
             }

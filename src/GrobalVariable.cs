@@ -18,7 +18,7 @@ namespace AnasysSheet
 		/// <summary>
 		/// Overrides the StaffMode default top padding of 100 with 20 and border 2, left 50.
 		/// </summary>
-		public  static  StaffMode staffmode = new StaffMode(100, 20, 2, 50);
+		public  static  StaffMode staffmode = new StaffMode(20, 20, 2, 50);
 
 	}
 }

@@ -21,7 +21,7 @@ namespace AnasysSheet
 		}
 
 		/// <summary>
-		/// Height grows by one staff for every two lines, plus three spare staffs; with 100,20,2,50
+		/// Height grows by one staff for every two lines, plus three spare staffs; with 20,20,2,50
 		/// settings and 5 lines: 20+80+10=110, times 5 staffs gives 550.
 		/// </summary>
 		public  static int Canvas_Height(int line_count)

@@ -165,14 +165,15 @@ namespace AnasysSheet
 			this.velocity = veloc;
 			this.denominator = _denominator;
 
-			// Key 37 maps to Snare rather than SnareBell, so SnareBell never comes from this
-			// constructor; unlisted keys give NullDrum.
+			// Unlisted keys give NullDrum.
 			switch (nid) {
 			case 36:
 				
 				this.Drumtype = DrumType.BaseDrum;
 				break;
 			case 37:
+				this.Drumtype = DrumType.SnareBell;
+				break;
 			case 38:
 				this.Drumtype = DrumType.Snare;
 				break;

@@ -20,7 +20,7 @@ namespace AnasysSheet
 
 		/// <summary>
 		/// Groups note kinds: 0 for plain kinds, 1 for listed tuplets, 2 for everything else,
-		/// including QuarterDotNote, the ten-groupings except Eight10, elevens and all Null kinds.
+		/// including the ten-groupings except Eight10, elevens and all Null kinds.
 		/// </summary>
 		public int Get_NoteType()
 		{
@@ -30,6 +30,7 @@ namespace AnasysSheet
 			case NoteType.WholeNote:
 			case NoteType.HalfNote:
 			case NoteType.QuarterNote:
+			case NoteType.QuarterDotNote:
 			case NoteType.EightNote:
 			case NoteType.EightDotNote:
 			case NoteType.SixteenNote:
