@@ -17,9 +17,9 @@ namespace AnasysSheet.Tests
             events.AddTrack();
         }
 
-        public DrumFile Note(int tick, int key, int channel = 10)
+        public DrumFile Note(int tick, int key)
         {
-            var on = new NoteOnEvent(tick, channel, key, 100, 60);
+            var on = new NoteOnEvent(tick, 10, key, 100, 60);
             events.AddEvent(on, 1);
             events.AddEvent(on.OffEvent, 1);
             return this;
@@ -46,21 +46,15 @@ namespace AnasysSheet.Tests
             return this;
         }
 
-        public string Write()
+        public Anasyssheet Load()
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".mid");
             events.PrepareForExport();
             MidiFile.Export(path, events);
-            return path;
-        }
-
-        public Anasyssheet Load(float temposcale = 0.8f)
-        {
-            var path = Write();
             try
             {
                 var sheet = new Anasyssheet();
-                sheet.LoadMidi(path, temposcale);
+                sheet.LoadMidi(path);
                 return sheet;
             }
             finally

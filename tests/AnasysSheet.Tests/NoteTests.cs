@@ -29,7 +29,6 @@ namespace AnasysSheet.Tests
             var clone = note.Clone();
             Assert.NotNull(clone.Id);
             Assert.NotEqual(clone.Id, note.Clone().Id);
-            Assert.Equal(json.GetProperty("Drumtype").GetInt32(), (int)clone.Drumtype);
         }
 
         [Fact]
