@@ -1497,7 +1497,7 @@ namespace AnasysSheet
                                     // that is no listed fraction gives NullNote.
                                     sticks = lis[j + 1].StartTime - note.StartTime - tipe;
                                 }
-                                if (sticks != 0)
+                                if (sticks > 0)
                                 {
                                     var asn = new Note(-1, GetNullNoteTypeByticks((double)sticks / Out_Ticks), tipe + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
                                     Normal_Hands_Restsymbol.Add(asn);
@@ -1540,7 +1540,7 @@ namespace AnasysSheet
                                 {
                                     sticks = lis2[j + 1].StartTime - note.StartTime - tipe;
                                 }
-                                if (sticks != 0)
+                                if (sticks > 0)
                                 {
                                     var asn = new Note(-1, GetNullNoteTypeByticks((double)sticks / Out_Ticks), tipe + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
                                     Normal_Foots_Restsymbol.Add(asn);

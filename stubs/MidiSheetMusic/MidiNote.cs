@@ -59,11 +59,11 @@ namespace MidiSheetMusic
 		}
 
 		/// <summary>
-		/// The same note: same tick and same key. False for null.
+		/// The same note position: same tick, so the members of a chord match. False for null.
 		/// </summary>
 		public bool Compare(MidiNote other)
 		{
-			return other != null && other.StartTime == this.StartTime && other.Number == this.Number;
+			return other != null && other.StartTime == this.StartTime;
 		}
 	}
 }

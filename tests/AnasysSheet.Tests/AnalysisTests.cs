@@ -103,6 +103,22 @@ namespace AnasysSheet.Tests
         }
 
         [Fact]
+        public void Chord_notes_get_their_kind_and_a_triplet_of_chords_is_one_group()
+        {
+            var sheet = new DrumFile()
+                .Note(0, 42).Note(240, 42).Note(480, 38).Note(480, 42).Note(720, 42)
+                .Note(960, 38).Note(960, 42).Note(1120, 38).Note(1120, 42).Note(1280, 38).Note(1280, 42)
+                .Load();
+
+            Assert.Equal(new[] { "0:42:EightNote", "240:42:EightNote", "480:38:EightNote", "480:42:EightNote", "720:42:EightNote" },
+                Kinds(sheet.Out_Normal_Hands));
+            Assert.Equal(new[] { "1440:-1:NullQuarterNote" }, Kinds(sheet.Out_Normal_Hands_Restsymbol));
+            Assert.Equal(new[] { "960:38:Eight3", "960:42:Eight3", "1120:38:Eight3", "1120:42:Eight3", "1280:38:Eight3", "1280:42:Eight3" },
+                Kinds(Assert.Single(sheet.Out_Legato_Hands)));
+            Assert.Empty(sheet.Out_YY_Hands);
+        }
+
+        [Fact]
         public void Six_eight_bar_has_eighth_beats()
         {
             var sheet = new DrumFile().Signature(0, 6, 3).Signature(1440, 4, 2)
