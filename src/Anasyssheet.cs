@@ -258,8 +258,8 @@ namespace AnasysSheet
             ResetAbsolutetime(temposcale);
             // Playback length is the absolute time of the last note after tempo scaling, so it
             // reads from midinotes rather than Original_notes and must come after
-            // ResetAbsolutetime. An empty file leaves midinotes empty and this index throws.
-            _Time_Length = (int)midinotes[midinotes.Count - 1].Absolutetime;
+            // ResetAbsolutetime. A file with no drum notes has length 0.
+            _Time_Length = midinotes.Count == 0 ? 0 : (int)midinotes[midinotes.Count - 1].Absolutetime;
             InstanceTimeSiganlList();
             // The split reads Notetype, Quarterid, Barid and Duration and writes them back on the
             // MidiNote objects in midinotes; a later ChangeTempo replaces those objects with fresh
@@ -307,6 +307,7 @@ namespace AnasysSheet
         {
             // 先根据temposacle修改tempolist和midinotes的时间轴
             ResetAbsolutetime(temposcale);
+            _Time_Length = midinotes.Count == 0 ? 0 : (int)midinotes[midinotes.Count - 1].Absolutetime;
             // The beat grid is rebuilt, not just retimed, so any Timesignal objects a caller kept
             // from before are no longer in the list.
             InstanceTimeSiganlList();
@@ -367,11 +368,11 @@ namespace AnasysSheet
                 // 获取温度节点的起始时刻
                 var st = tempolist[i].Starttime;
                 var end = 0;
-                // The last tempo segment runs to the last note's start tick. This reads midinotes,
-                // so an empty list throws.
+                // The last tempo segment runs to the last note's start tick; with no notes there
+                // is nothing to time.
                 if (i + 1 >= tempolist.Count)
                 {
-                    end = midinotes[midinotes.Count - 1].StartTime;
+                    end = midinotes.Count == 0 ? st : midinotes[midinotes.Count - 1].StartTime;
                 }
                 else
                 {
@@ -399,7 +400,7 @@ namespace AnasysSheet
                 {
                     // Bars use the last note's tick as the end of the last segment too, so bars
                     // that start after the last note keep their old Tempo and Absolutetime.
-                    end = midinotes[midinotes.Count - 1].StartTime;
+                    end = midinotes.Count == 0 ? st : midinotes[midinotes.Count - 1].StartTime;
                 }
                 else
                 {
@@ -461,8 +462,8 @@ namespace AnasysSheet
                 if (i + 1 >= tempolist.Count)
                 {
                     // The last segment ends at the last beat, so every beat gets a time. With no
-                    // bars the list is empty and this index throws.
-                    end = timesignalList[timesignalList.Count - 1].StartTime;
+                    // bars there are no beats to time.
+                    end = timesignalList.Count == 0 ? st : timesignalList[timesignalList.Count - 1].StartTime;
                 }
                 else
                 {
@@ -502,11 +503,10 @@ namespace AnasysSheet
             int diviednum;
             LY_Ticks quarterT3 = new LY_Ticks();
             quarterT3.notetype = NoteType.Quarter3;
-            // The Quarter3 slots are fixed tick numbers and are not scaled by ticks, unlike every
-            // other entry.
+            // Quarter3 slots are two thirds of a beat apart. Example with 480 ticks: 0, 320, 640.
             quarterT3.times.Add(0);
-            quarterT3.times.Add(320);
-            quarterT3.times.Add(640);
+            quarterT3.times.Add(2 * ticks / 3);
+            quarterT3.times.Add(4 * ticks / 3);
             lt.Add(quarterT3);
             notenum = 4;
             diviednum = 3;
@@ -698,8 +698,8 @@ namespace AnasysSheet
             LY_Ticks quarterT3 = new LY_Ticks();
             quarterT3.notetype = NoteType.Quarter3;
             quarterT3.times.Add(0);
-            quarterT3.times.Add(320);
-            quarterT3.times.Add(640);
+            quarterT3.times.Add(2 * ticks / 3);
+            quarterT3.times.Add(4 * ticks / 3);
             Ticks_List.Add(quarterT3);
             // With a bar shorter than one quarter this count is 0 and no Eight3 group is made. An
             // odd ticks value makes (int)(0.5f * ticks) smaller than half a beat, which changes
@@ -1081,9 +1081,9 @@ namespace AnasysSheet
                                 m.StartTime = n.Starttime;
                                 m.Numerator = note.Numerator;
                                 // notetype holds the kind of the last grid entry visited before
-                                // the break, which is the matched one, and it is stored as an int
-                                // in Duration.
-                                m.Duration = (int)notetype;
+                                // the break, which is the matched one. Its value is the member's
+                                // length at 480 ticks, scaled to the file's ticks in Duration.
+                                m.Duration = (int)notetype * out_ticks / 480;
                                 // Number -2 marks these copies as tuplet members; the duration
                                 // pass below and the rest pass read that mark.
                                 m.Number = -2;
@@ -1209,7 +1209,7 @@ namespace AnasysSheet
                             m.Numerator = note.Numerator;
                             m.Barid = note.Barid;
                             m.Number = -2;
-                            m.Duration = (int)notetype;
+                            m.Duration = (int)notetype * out_ticks / 480;
                             m.Quarterid = Get_quarterid(m.StartTime, b_time, out_ticks);
                             N_Foots.Add(m);
                         }
@@ -2783,14 +2783,14 @@ namespace AnasysSheet
         /// <summary>
         /// Builds Bars from the notes: one bar per Barid up to the last note's Barid, filling any
         /// missing ids with copies of the bar before. Meter then comes from Original_Time, start
-        /// ticks are laid out back to back, and every note gets Quarterid and Qnum. Needs at least
-        /// one note and notes sorted by Barid.
+        /// ticks are laid out back to back, and every note gets Quarterid and Qnum. No notes give
+        /// no bars; notes must be sorted by Barid.
         /// </summary>
         private void InitBars()
         {
             List<Bar> bars = new List<Bar>();
             double number;
-            number = Original_notes[Original_notes.Count - 1].Barid;
+            number = Original_notes.Count == 0 ? 0 : Original_notes[Original_notes.Count - 1].Barid;
             for (int i = 0; i < number; i++)
             {
                 Bar bar = new Bar();

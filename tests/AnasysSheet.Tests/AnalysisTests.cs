@@ -80,6 +80,11 @@ namespace AnasysSheet.Tests
             Assert.Equal(new[] { "0:38:Quarter3", "320:38:Quarter3", "640:-2:NullQuarterNote" }, Kinds(group));
             Assert.Equal(0, group[2].Absolutetime);
             Assert.Equal(new[] { "0:38:Quarter3", "320:-2:NullQuarterNote", "640:38:Quarter3" }, Kinds(Assert.Single(outer.Out_Legato_Hands)));
+
+            // The slots follow the file's ticks per quarter: at 960 they are 0, 640 and 1280.
+            var fine = new DrumFile(960).Note(0, 38).Note(640, 38).Note(1920, 38).Load();
+            Assert.Equal(new[] { "0:38:Quarter3", "640:38:Quarter3", "1280:-2:NullQuarterNote" }, Kinds(Assert.Single(fine.Out_Legato_Hands)));
+            Assert.Equal(new[] { "2880:-1:NullQuarterNote" }, Kinds(fine.Out_Normal_Hands_Restsymbol));
         }
 
         [Fact]
@@ -144,8 +149,22 @@ namespace AnasysSheet.Tests
             sheet.ChangeTempo(1.0f);
 
             Assert.Equal(new[] { 0, 2000, 2250 }, sheet.Midinotes.Select(m => (int)Math.Round(m.Absolutetime)));
+            Assert.Equal(2250, sheet.Time_Length);
             Assert.Equal(new[] { 0, 2000 }, sheet.Bars_List.Select(b => (int)Math.Round(b.Absolutetime)));
             Assert.Equal(new[] { 0, 500, 1000, 1500, 2000, 2250, 2500, 2750 }, sheet.TimesignalList.Select(t => (int)Math.Round(t.Absolutetime)));
+        }
+
+        [Fact]
+        public void File_without_drum_notes_loads_empty()
+        {
+            var sheet = new DrumFile().Load();
+
+            Assert.Empty(sheet.Midinotes);
+            Assert.Empty(sheet.Bars_List);
+            Assert.Empty(sheet.TimesignalList);
+            Assert.Equal(0, sheet.Time_Length);
+            sheet.ChangeTempo(1.0f);
+            Assert.Equal(0, sheet.Time_Length);
         }
 
         [Fact]

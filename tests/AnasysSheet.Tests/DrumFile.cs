@@ -4,15 +4,16 @@ using NAudio.Midi;
 namespace AnasysSheet.Tests
 {
     /// <summary>
-    /// Writes a drum MIDI file at 480 ticks per quarter with NAudio and loads it through
-    /// Anasyssheet.LoadMidi, as the example does.
+    /// Writes a drum MIDI file (480 ticks per quarter unless told otherwise) with NAudio and loads
+    /// it through Anasyssheet.LoadMidi, as the example does.
     /// </summary>
     internal sealed class DrumFile
     {
-        private readonly MidiEventCollection events = new MidiEventCollection(1, 480);
+        private readonly MidiEventCollection events;
 
-        public DrumFile()
+        public DrumFile(int ticks = 480)
         {
+            events = new MidiEventCollection(1, ticks);
             events.AddTrack();
             events.AddTrack();
         }
