@@ -386,7 +386,7 @@ namespace AnasysSheet
                     if (note.StartTime >= st && note.StartTime <= end)
                     {
                         note.Tempo = tempolist[i].Tempo;
-                        note.Absolutetime = tempolist[i].Absolutetime + (note.StartTime - st) * ((double)tempolist[i].Tempo / 1000 / (double)Out_Ticks);
+                        note.Absolutetime = tempolist[i].Absolutetime + (note.StartTime - st) * ((double)tempolist[i].Tempo / 1000 / Out_Ticks);
                     }
                 }
             }
@@ -413,7 +413,7 @@ namespace AnasysSheet
                         bar.Tempo = tempolist[i].Tempo;
                         // Bar absolute time is stored as float, so it carries less precision than
                         // the double used for notes.
-                        bar.Absolutetime = (float)(tempolist[i].Absolutetime + (bar.StartTime - st) * ((double)tempolist[i].Tempo / 1000 / (double)Out_Ticks));
+                        bar.Absolutetime = (float)(tempolist[i].Absolutetime + (bar.StartTime - st) * ((double)tempolist[i].Tempo / 1000 / Out_Ticks));
                     }
                 }
             }
@@ -473,7 +473,7 @@ namespace AnasysSheet
                 {
                     if (bar.StartTime >= st && bar.StartTime <= end)
                     {
-                        bar.Absolutetime = tempolist[i].Absolutetime + (bar.StartTime - st) * ((double)tempolist[i].Tempo / 1000 / (double)Out_Ticks);
+                        bar.Absolutetime = tempolist[i].Absolutetime + (bar.StartTime - st) * ((double)tempolist[i].Tempo / 1000 / Out_Ticks);
                     }
                 }
             }
@@ -534,7 +534,7 @@ namespace AnasysSheet
                 // Sixteen3 groups start every half beat. Example with 480 ticks: groups at 0, 240
                 // and so on, with slots 80 ticks apart.
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = (float)0.5f * ticks / diviednum;
+                var interval = 0.5f * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
                     ly_3.times.Add((int)(quartertime + j * interval));
@@ -548,7 +548,7 @@ namespace AnasysSheet
                 LY_Ticks ly_3 = new LY_Ticks();
                 ly_3.notetype = NoteType.Thirtytwo3;
                 var quartertime = (int)(0.25f * ticks * i);
-                var interval = (float)0.25f * ticks / diviednum;
+                var interval = 0.25f * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
                     ly_3.times.Add((int)(quartertime + j * interval));
@@ -593,7 +593,7 @@ namespace AnasysSheet
                 LY_Ticks ly_3 = new LY_Ticks();
                 ly_3.notetype = NoteType.Thirtytwo5;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = (float)0.5f * ticks / diviednum;
+                var interval = 0.5f * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
                     ly_3.times.Add((int)(quartertime + j * interval));
@@ -638,7 +638,7 @@ namespace AnasysSheet
                 LY_Ticks ly_3 = new LY_Ticks();
                 ly_3.notetype = NoteType.Thirtytwo7;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = (float)0.5f * ticks / diviednum;
+                var interval = 0.5f * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
                     ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
@@ -680,7 +680,7 @@ namespace AnasysSheet
             {
                 LY_Ticks ly_3 = new LY_Ticks();
                 ly_3.notetype = NoteType.Thirtytwo9;
-                var quartertime = (int)(1 * ticks * i);
+                var quartertime = ticks * i;
                 var interval = (float)1 * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
@@ -725,7 +725,7 @@ namespace AnasysSheet
                 LY_Ticks ly_3 = new LY_Ticks();
                 ly_3.notetype = NoteType.Sixteen3;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = (float)0.5f * ticks / diviednum;
+                var interval = 0.5f * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
                     ly_3.times.Add((int)(quartertime + j * interval));
@@ -739,7 +739,7 @@ namespace AnasysSheet
                 LY_Ticks ly_3 = new LY_Ticks();
                 ly_3.notetype = NoteType.Thirtytwo3;
                 var quartertime = (int)(0.25f * ticks * i);
-                var interval = (float)0.25f * ticks / diviednum;
+                var interval = 0.25f * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
                     ly_3.times.Add((int)(quartertime + j * interval));
@@ -749,7 +749,7 @@ namespace AnasysSheet
             // Two-beat tuplets get bar_time / (2 * ticks) + 1 groups, one per beat. Example: 1920
             // ticks at 480 give 3 Eight5 groups starting at 0, 480 and 960; the last one spans 960
             // to 1920.
-            notenum = 1 + (int)(bar_time / (2 * ticks) * 1.0f);
+            notenum = 1 + bar_time / (2 * ticks);
             diviednum = 5;
             for (int i = 0; i < notenum; i++)
             {
@@ -784,14 +784,14 @@ namespace AnasysSheet
                 LY_Ticks ly_3 = new LY_Ticks();
                 ly_3.notetype = NoteType.Thirtytwo5;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = (float)0.5f * ticks / diviednum;
+                var interval = 0.5f * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
                     ly_3.times.Add((int)(quartertime + j * interval));
                 }
                 Ticks_List.Add(ly_3);
             }
-            notenum = 1 + (int)(bar_time / (2 * ticks) * 1.0f);
+            notenum = 1 + bar_time / (2 * ticks);
             diviednum = 7;
             for (int i = 0; i < notenum; i++)
             {
@@ -826,7 +826,7 @@ namespace AnasysSheet
                 LY_Ticks ly_3 = new LY_Ticks();
                 ly_3.notetype = NoteType.Thirtytwo7;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = (float)0.5f * ticks / diviednum;
+                var interval = 0.5f * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
                     ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
@@ -848,7 +848,7 @@ namespace AnasysSheet
                 }
                 Ticks_List.Add(ly_3);
             }
-            notenum = 1 + (int)(bar_time / (2 * ticks) * 1.0f);
+            notenum = 1 + bar_time / (2 * ticks);
             diviednum = 9;
             for (int i = 0; i < notenum; i++)
             {
@@ -868,7 +868,7 @@ namespace AnasysSheet
             {
                 LY_Ticks ly_3 = new LY_Ticks();
                 ly_3.notetype = NoteType.Thirtytwo9;
-                var quartertime = (int)(1 * ticks * i);
+                var quartertime = ticks * i;
                 var interval = (float)1 * ticks / diviednum;
                 for (int j = 0; j < diviednum; j++)
                 {
@@ -1499,7 +1499,7 @@ namespace AnasysSheet
                                 }
                                 if (sticks > 0)
                                 {
-                                    var asn = new Note(-1, GetNullNoteTypeByticks((double)sticks / Out_Ticks), tipe + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
+                                    var asn = new Note(-1, GetNullNoteTypeByticks(sticks / Out_Ticks), tipe + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
                                     Normal_Hands_Restsymbol.Add(asn);
                                 }
                             }
@@ -1542,7 +1542,7 @@ namespace AnasysSheet
                                 }
                                 if (sticks > 0)
                                 {
-                                    var asn = new Note(-1, GetNullNoteTypeByticks((double)sticks / Out_Ticks), tipe + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
+                                    var asn = new Note(-1, GetNullNoteTypeByticks(sticks / Out_Ticks), tipe + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
                                     Normal_Foots_Restsymbol.Add(asn);
                                 }
                             }
@@ -2922,7 +2922,7 @@ namespace AnasysSheet
                 var index = note.StartTime;
                 // Quarterid is the 1-based beat within the bar. Example: a note at 5500 in a bar
                 // starting at 5280 with beat 240 gets 220 / 240 + 1 = 1.
-                note.Quarterid = (int)((index - nownote.StartTime) / nownote.Quarternote) + 1;
+                note.Quarterid = (index - nownote.StartTime) / nownote.Quarternote + 1;
                 // Qnum numbers the notes within their beat from 1.
                 if (note.Quarterid == Thetime && note.Barid == Thebar)
                 {
@@ -3356,7 +3356,7 @@ namespace AnasysSheet
                 {
                     var tt = GetNullNoteTypeByticks(4d);
                     var _note = new Note(-1, tt, bar.StartTime + (int)(bar.Numerator * 0.5 * bar.Quarternote),
-                    -1, bar.Bar_id, bar.Numerator, (int)bar.Quarternote, 0, 0, 0, 4);
+                    -1, bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                     outnotelist.Add(_note);
                 }
                 else
@@ -3379,7 +3379,7 @@ namespace AnasysSheet
                                 }
                             }
                             double dtime = 0;
-                            if ((object)next_note != null)
+                            if (next_note != null)
                             {
                                 int etime = 0;
                                 var id1 = Get8idbytime(bar, _time, ref etime);
@@ -3440,11 +3440,11 @@ namespace AnasysSheet
                                 {
                                     var tiptime = GetNullNoteTypeByticks((double)240 / ticks);
                                     var tip2 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote,
-                                    typeid2, bar.Bar_id, bar.Numerator, (int)bar.Quarternote, 0, 0, 0, 4);
+                                    typeid2, bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(tip2);
                                     tiptime = GetNullNoteTypeByticks((double)180 / ticks);
                                     var tip4 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote + 240, typeid2,
-                                    bar.Bar_id, bar.Numerator, (int)bar.Quarternote, 0, 0, 0, 4);
+                                    bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
 
                                     outnotelist.Add(tip4);
                                 }
@@ -3453,7 +3453,7 @@ namespace AnasysSheet
                                 {
                                     var tiptime = GetNullNoteTypeByticks(1d);
                                     var tip3 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote,
-                                    typeid2, bar.Bar_id, bar.Numerator, (int)bar.Quarternote, 0, 0, 0, 4);
+                                    typeid2, bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(tip3);
 
                                 }
@@ -3462,11 +3462,11 @@ namespace AnasysSheet
                                 {
                                     var tiptime = GetNullNoteTypeByticks((double)240 / ticks);
                                     var tip2 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote,
-                                    typeid2, bar.Bar_id, bar.Numerator, (int)bar.Quarternote, 0, 0, 0, 4);
+                                    typeid2, bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(tip2);
                                     tiptime = GetNullNoteTypeByticks((double)60 / ticks);
                                     var tip4 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote + 240, typeid2,
-                                    bar.Bar_id, bar.Numerator, (int)bar.Quarternote, 0, 0, 0, 4);
+                                    bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(tip4);
                                 }
 
@@ -3474,7 +3474,7 @@ namespace AnasysSheet
                             else
                             {
                                 var tip1 = new Note(typeid2, tip, bar.StartTime + i * bar.Quarternote,
-                                typeid2, bar.Bar_id, bar.Numerator, (int)bar.Quarternote, 0, 0, 0, 4);
+                                typeid2, bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                                 outnotelist.Add(tip1);
                             }
                         }
