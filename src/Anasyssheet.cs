@@ -273,10 +273,9 @@ namespace AnasysSheet
                 {
                     foreach (var lis in HandtipList[note.Starttime])
                     {
-                        var arry = lis.ToArray();
-                        if (note.Noteid == arry[1])
+                        if (note.Noteid == lis[1])
                         {
-                            note.LR = arry[0];
+                            note.LR = lis[0];
                         }
                     }
                 }
@@ -291,10 +290,9 @@ namespace AnasysSheet
                     {
                         foreach (var _lis in HandtipList[note.Starttime])
                         {
-                            var arry = _lis.ToArray();
-                            if (note.Noteid == arry[1])
+                            if (note.Noteid == _lis[1])
                             {
-                                note.LR = arry[0];
+                                note.LR = _lis[0];
                             }
                         }
                     }
@@ -1321,7 +1319,6 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            bar = Get_Bar(note_F.Barid);
                             if (note_F.Number != -2)
                             {
                                 note_F.Duration = bar.StartTime + note_F.Quarterid * out_ticks - note_F.StartTime;
@@ -1385,10 +1382,8 @@ namespace AnasysSheet
             {
                 return 0;
             }
-            int stime = 0;
-            int endtime = 0;
-            stime = bar.StartTime;
-            endtime = stime + bar.Numerator * bar.Quarternote;
+            int stime = bar.StartTime;
+            int endtime = stime + bar.Numerator * bar.Quarternote;
             int eightt = 0;
             if (bar.Denominator == 8)
             {
@@ -1417,10 +1412,8 @@ namespace AnasysSheet
         /// <returns></returns>
         private int Get8idbytime(Bar bar, int stime, ref int etime)
         {
-            int s_time = 0;
-            int e_time = 0;
-            s_time = bar.StartTime;
-            e_time = s_time + bar.Numerator * bar.Quarternote;
+            int s_time = bar.StartTime;
+            int e_time = s_time + bar.Numerator * bar.Quarternote;
             int eightt = 0;
             int num = 1;
             if (bar.Denominator == 8)
@@ -1671,13 +1664,10 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
                                 // Q_id counts beats from the start of the piece, (Barid - 1) *
                                 // Numerator + Quarterid - 1; this too assumes equal bar lengths
                                 // before it.
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
@@ -1685,9 +1675,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _note = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _note = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_note);
                         }
                     }
@@ -1835,19 +1823,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -1958,19 +1941,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2035,19 +2013,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2114,19 +2087,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2190,19 +2158,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2266,19 +2229,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2346,19 +2304,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2428,19 +2381,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2509,19 +2457,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2590,19 +2533,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2671,19 +2609,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2752,19 +2685,14 @@ namespace AnasysSheet
                             var midu_group = dic_midinote[t + _start_time];
                             foreach (var m_n in midu_group)
                             {
-                                var bar = Get_Bar(m_n.Barid);
-                                NoteType lytype = NoteType.NullNote;
-                                lytype = ly.notetype;
-                                var note = new Note(m_n.Number, lytype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
+                                var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
                                 note_group.Add(note);
                             }
                         }
                         else
                         {
-                            var _bar = Get_Bar(bid);
-                            int st_time = _bar.StartTime + t;
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), st_time, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2789,8 +2717,7 @@ namespace AnasysSheet
         private void InitBars()
         {
             List<Bar> bars = new List<Bar>();
-            double number;
-            number = Original_notes.Count == 0 ? 0 : Original_notes[Original_notes.Count - 1].Barid;
+            int number = Original_notes.Count == 0 ? 0 : Original_notes[Original_notes.Count - 1].Barid;
             for (int i = 0; i < number; i++)
             {
                 Bar bar = new Bar();
@@ -2919,10 +2846,9 @@ namespace AnasysSheet
             {
                 var nownote = Get_Bar(note.Barid);
 
-                var index = note.StartTime;
                 // Quarterid is the 1-based beat within the bar. Example: a note at 5500 in a bar
                 // starting at 5280 with beat 240 gets 220 / 240 + 1 = 1.
-                note.Quarterid = (index - nownote.StartTime) / nownote.Quarternote + 1;
+                note.Quarterid = (note.StartTime - nownote.StartTime) / nownote.Quarternote + 1;
                 // Qnum numbers the notes within their beat from 1.
                 if (note.Quarterid == Thetime && note.Barid == Thebar)
                 {
@@ -2965,8 +2891,6 @@ namespace AnasysSheet
         private bool ReturnRealNormalNote(List<MidiNote> notelist, MidiNote note, int ticks)
         {
             var qtime = Get_Bar(note.Barid).StartTime + note.Quarterid * ticks;
-
-            int d_time = note.StartTime;
             var N = GetNextMidiNote(notelist, note);
             if (N != null)
             {
@@ -3292,9 +3216,7 @@ namespace AnasysSheet
                 {
                     // 音符正常的
                     var bar = Get_Bar(midnote.Barid);
-                    var m_time = bar.StartTime;
-                    NoteType tip = NoteType.NullNote;
-                    tip = ReturnNormalNoteType(midnote.Duration, ticks);
+                    NoteType tip = ReturnNormalNoteType(midnote.Duration, ticks);
                     midnote.Notetype = GetticksbyNoteType(tip);
                     // Q_id counts beats from the piece start, the same way as in the tuplet
                     // groups; in x/8 bars it is replaced by the span index within the bar.
@@ -3308,7 +3230,7 @@ namespace AnasysSheet
                     var note = new Note(
                     midnote.Number, tip, midnote.StartTime,
                     qid,
-                    midnote.Barid, midnote.Numerator, Get_Bar(midnote.Barid).Quarternote, midnote.Absolutetime, midnote.Leftorright, midnote.Velocity, 4);
+                    midnote.Barid, midnote.Numerator, bar.Quarternote, midnote.Absolutetime, midnote.Leftorright, midnote.Velocity, 4);
                     outnotes.Add(note);
                 }
             }
@@ -3405,7 +3327,7 @@ namespace AnasysSheet
                                 if (bar.Denominator == 8)
                                 {
                                     int etime = 0;
-                                    var id1 = Get8idbytime(bar, _time, ref etime);
+                                    Get8idbytime(bar, _time, ref etime);
                                     dtime = etime - _time;
                                 }
                             }
@@ -3426,11 +3348,11 @@ namespace AnasysSheet
                             var tickszs = dtime;
                             if (tickszs == 0)
                             {
-                                tickszs = 1 * ticks;
+                                tickszs = ticks;
                             }
                             // The gap is turned into a fraction of a quarter. Example at 480
                             // ticks: 240 gives 0.5, an eighth rest.
-                            var tip = GetNullNoteTypeByticks((tickszs / ticks));
+                            var tip = GetNullNoteTypeByticks(tickszs / ticks);
                             if (tip == NoteType.NullNote)
                             {
                                 // Gaps with no single rest kind are split by fixed tick values:
@@ -3606,8 +3528,7 @@ namespace AnasysSheet
         /// </summary>
         private NoteType Get_Legtao_NullType(NoteType LegtaoType)
         {
-            NoteType type = LegtaoType;
-            switch (type)
+            switch (LegtaoType)
             {
                 case NoteType.Quarter3:
                     return NoteType.NullQuarterNote;
@@ -3644,8 +3565,7 @@ namespace AnasysSheet
             {
                 return true;
             }
-            NoteType type = note.Type;
-            switch (type)
+            switch (note.Type)
             {
                 case NoteType.Thirtytwo7:
                 case NoteType.Thirtytwo3:
