@@ -887,7 +887,7 @@ namespace AnasysSheet
             foreach (var note in notelist)
             {
                 // Notes 36 and 44 go to the foot list; every other number goes to hand.
-                if (note.Number == 36 || note.Number == 44)
+                if (note.Number == (int)DrumType.BaseDrum || note.Number == (int)DrumType.Pedal_Hihat)
                 {
                     notelist_foot.Add(note);
                 }
