@@ -233,11 +233,11 @@ namespace AnasysSheet
                 Original_notes.Add(note.Copy());
             }
             Original_tempo.Clear();
-            foreach (var temp in midifile.Tempolist)
+            foreach (var tempo in midifile.Tempolist)
             {
                 // Tempo points are cloned for the same reason: ResetAbsolutetime scales its own
                 // working copies and never touches these.
-                Original_tempo.Add(temp.Clone());
+                Original_tempo.Add(tempo.Clone());
             }
             Original_Time.Clear();
             foreach (var tls in midifile.Timel)
@@ -260,7 +260,7 @@ namespace AnasysSheet
             // reads from midinotes rather than Original_notes and must come after
             // ResetAbsolutetime. A file with no drum notes has length 0.
             _Time_Length = midinotes.Count == 0 ? 0 : (int)midinotes[midinotes.Count - 1].Absolutetime;
-            InstanceTimeSiganlList();
+            InstanceTimeSignalList();
             // The split reads Notetype, Quarterid, Barid and Duration and writes them back on the
             // MidiNote objects in midinotes; a later ChangeTempo replaces those objects with fresh
             // copies, so the marks live only on the current list.
@@ -308,7 +308,7 @@ namespace AnasysSheet
             _Time_Length = midinotes.Count == 0 ? 0 : (int)midinotes[midinotes.Count - 1].Absolutetime;
             // The beat grid is rebuilt, not just retimed, so any Timesignal objects a caller kept
             // from before are no longer in the list.
-            InstanceTimeSiganlList();
+            InstanceTimeSignalList();
         }
 
         /// <summary>
@@ -335,11 +335,11 @@ namespace AnasysSheet
                 tempolist.Add(Original_tempo[i].Clone());
             }
 
-            foreach (var temp in tempolist)
+            foreach (var tempo in tempolist)
             {
                 // Scaling the tempo value scales every absolute time by the same factor, because
                 // time per tick is proportional to it.
-                temp.Tempo *= tempoScale;
+                tempo.Tempo *= tempoScale;
             }
             // 重新设置tempolist中的绝对值
             double abs = 0.0;
@@ -421,7 +421,7 @@ namespace AnasysSheet
 
 
         // 取得时间等分列表
-        private void InstanceTimeSiganlList()
+        private void InstanceTimeSignalList()
         {
             if (timesignalList == null)
             {
@@ -498,7 +498,7 @@ namespace AnasysSheet
         {
             lt.Clear();
             int notenum;
-            int diviednum;
+            int dividenum;
             LY_Ticks quarterT3 = new LY_Ticks();
             quarterT3.notetype = NoteType.Quarter3;
             // Quarter3 slots are two thirds of a beat apart. Example with 480 ticks: 0, 320, 640.
@@ -507,184 +507,184 @@ namespace AnasysSheet
             quarterT3.times.Add(4 * ticks / 3);
             lt.Add(quarterT3);
             notenum = 4;
-            diviednum = 3;
+            dividenum = 3;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Eight3;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Eight3;
                 var quartertime = ticks * i;
-                // ticks / diviednum is integer division that happens before the float is assigned,
+                // ticks / dividenum is integer division that happens before the float is assigned,
                 // so the spacing is already truncated. Example with 480 ticks: Eight3 slots at 0,
                 // 160 and 320 for beat 0, then 480, 640 and 800 for beat 1.
-                float interval = ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                float interval = ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 8;
-            diviednum = 3;
+            dividenum = 3;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Sixteen3;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Sixteen3;
                 // Sixteen3 groups start every half beat. Example with 480 ticks: groups at 0, 240
                 // and so on, with slots 80 ticks apart.
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = 0.5f * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = 0.5f * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 16;
-            diviednum = 3;
+            dividenum = 3;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Thirtytwo3;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Thirtytwo3;
                 var quartertime = (int)(0.25f * ticks * i);
-                var interval = 0.25f * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = 0.25f * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 3;
-            diviednum = 5;
+            dividenum = 5;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Eight5;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Eight5;
                 var quartertime = ticks * i;
                 // 2 * ticks / 5 is also integer division, so an Eight5 group spans two beats with
                 // a truncated step. Example: 480 ticks give a step of 192 and slots 0, 192, 384,
                 // 576 and 768. Groups still start every beat, so neighbouring groups overlap.
-                float interval = 2 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                float interval = 2 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 4;
-            diviednum = 5;
+            dividenum = 5;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Sixteen5;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Sixteen5;
                 var quartertime = ticks * i;
-                float interval = ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                float interval = ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 8;
-            diviednum = 5;
+            dividenum = 5;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Thirtytwo5;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Thirtytwo5;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = 0.5f * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = 0.5f * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 3;
-            diviednum = 7;
+            dividenum = 7;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Eight7;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Eight7;
                 var quartertime = ticks * i;
-                var interval = (float)2 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)2 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
                     // Septuplet and nonuplet slots add 0.5 before truncating, so they round to the
                     // nearest tick instead of rounding down. Example with 480 ticks: the Eight7
                     // step is about 137.14, giving 0, 137, 274, 411, 549, 686 and 823.
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 4;
-            diviednum = 7;
+            dividenum = 7;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Sixteen7;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Sixteen7;
                 var quartertime = ticks * i;
-                var interval = (float)1 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)1 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 8;
-            diviednum = 7;
+            dividenum = 7;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Thirtytwo7;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Thirtytwo7;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = 0.5f * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = 0.5f * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 1;
-            diviednum = 9;
+            dividenum = 9;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Eight9;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Eight9;
                 var quartertime = ticks * i;
                 // Eight9 spans four beats, so only one group is made, starting at tick 0.
-                var interval = (float)4 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)4 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 3;
-            diviednum = 9;
+            dividenum = 9;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Sixteen9;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Sixteen9;
                 var quartertime = ticks * i;
-                var interval = (float)2 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)2 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
             notenum = 4;
-            diviednum = 9;
+            dividenum = 9;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Thirtytwo9;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Thirtytwo9;
                 var quartertime = ticks * i;
-                var interval = (float)1 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)1 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                lt.Add(ly_3);
+                lt.Add(ly);
             }
         }
         // 将小节分割成非养养音符格式
@@ -692,7 +692,7 @@ namespace AnasysSheet
         {
             List<LY_Ticks> Ticks_List = new List<LY_Ticks>();
             int notenum;
-            int diviednum;
+            int dividenum;
             LY_Ticks quarterT3 = new LY_Ticks();
             quarterT3.notetype = NoteType.Quarter3;
             quarterT3.times.Add(0);
@@ -703,176 +703,176 @@ namespace AnasysSheet
             // odd ticks value makes (int)(0.5f * ticks) smaller than half a beat, which changes
             // the Sixteen counts.
             notenum = bar_time / ticks;
-            diviednum = 3;
+            dividenum = 3;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Eight3;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Eight3;
                 var quartertime = ticks * i;
-                float interval = ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                float interval = ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             notenum = bar_time / (int)(0.5f * ticks);
-            diviednum = 3;
+            dividenum = 3;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Sixteen3;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Sixteen3;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = 0.5f * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = 0.5f * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             notenum = bar_time / (int)(0.25f * ticks);
-            diviednum = 3;
+            dividenum = 3;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Thirtytwo3;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Thirtytwo3;
                 var quartertime = (int)(0.25f * ticks * i);
-                var interval = 0.25f * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = 0.25f * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             // Two-beat tuplets get bar_time / (2 * ticks) + 1 groups, one per beat. Example: 1920
             // ticks at 480 give 3 Eight5 groups starting at 0, 480 and 960; the last one spans 960
             // to 1920.
             notenum = 1 + bar_time / (2 * ticks);
-            diviednum = 5;
+            dividenum = 5;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Eight5;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Eight5;
                 var quartertime = ticks * i;
-                float interval = 2 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                float interval = 2 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             notenum = bar_time / ticks;
-            diviednum = 5;
+            dividenum = 5;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Sixteen5;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Sixteen5;
                 var quartertime = ticks * i;
-                float interval = ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                float interval = ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             notenum = bar_time / (int)(0.5f * ticks);
-            diviednum = 5;
+            dividenum = 5;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Thirtytwo5;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Thirtytwo5;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = 0.5f * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = 0.5f * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval));
+                    ly.times.Add((int)(quartertime + j * interval));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             notenum = 1 + bar_time / (2 * ticks);
-            diviednum = 7;
+            dividenum = 7;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Eight7;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Eight7;
                 var quartertime = ticks * i;
-                var interval = (float)2 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)2 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             notenum = bar_time / ticks;
-            diviednum = 7;
+            dividenum = 7;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Sixteen7;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Sixteen7;
                 var quartertime = ticks * i;
-                var interval = (float)1 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)1 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             notenum = bar_time / (int)(0.5f * ticks);
-            diviednum = 7;
+            dividenum = 7;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Thirtytwo7;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Thirtytwo7;
                 var quartertime = (int)(0.5f * ticks * i);
-                var interval = 0.5f * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = 0.5f * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             // Eight9 always gets one group, whatever the bar length.
             notenum = 1;
-            diviednum = 9;
+            dividenum = 9;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Eight9;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Eight9;
                 var quartertime = ticks * i;
-                var interval = (float)4 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)4 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             notenum = 1 + bar_time / (2 * ticks);
-            diviednum = 9;
+            dividenum = 9;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Sixteen9;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Sixteen9;
                 var quartertime = ticks * i;
-                var interval = (float)2 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)2 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             notenum = bar_time / ticks;
-            diviednum = 9;
+            dividenum = 9;
             for (int i = 0; i < notenum; i++)
             {
-                LY_Ticks ly_3 = new LY_Ticks();
-                ly_3.notetype = NoteType.Thirtytwo9;
+                LY_Ticks ly = new LY_Ticks();
+                ly.notetype = NoteType.Thirtytwo9;
                 var quartertime = ticks * i;
-                var interval = (float)1 * ticks / diviednum;
-                for (int j = 0; j < diviednum; j++)
+                var interval = (float)1 * ticks / dividenum;
+                for (int j = 0; j < dividenum; j++)
                 {
-                    ly_3.times.Add((int)(quartertime + j * interval + 0.5f));
+                    ly.times.Add((int)(quartertime + j * interval + 0.5f));
                 }
-                Ticks_List.Add(ly_3);
+                Ticks_List.Add(ly);
             }
             return Ticks_List;
         }
@@ -978,7 +978,7 @@ namespace AnasysSheet
                     {
                         time = note.StartTime;
                         var notetype = NoteType.NullNote;
-                        bool is_Islegato = false;
+                        bool is_legato = false;
                         var LY_Ticks_List = initLY_Ticks(note.Numerator * out_ticks * 4 / note.Denominator, out_ticks);
                         // The per-bar grid replaces the field lt, because CorrectLegato_* walk lt
                         // and must see groups for this bar's length. The next note that starts a
@@ -987,53 +987,53 @@ namespace AnasysSheet
                         foreach (var ly in LY_Ticks_List)
                         {
                             notetype = ly.notetype;
-                            foreach (var poistion in ly.times)
+                            foreach (var position in ly.times)
                             {
                                 // Only exact tick equality counts here, unlike the ±2 tolerance
                                 // used when marking notes.
-                                if ((b_time + poistion == note.StartTime))
+                                if ((b_time + position == note.StartTime))
                                 {
                                     switch (ly.notetype)
                                     {
                                         case NoteType.Quarter3:
-                                            is_Islegato = CorrectLegato_Quarter3(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Quarter3(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Eight3:
-                                            is_Islegato = CorrectLegato_Eight3(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Eight3(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Sixteen3:
-                                            is_Islegato = CorrectLegato_Sixteen3(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Sixteen3(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Thirtytwo3:
-                                            is_Islegato = CorrectLegato_Thirtytwo3(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Thirtytwo3(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Eight5:
-                                            is_Islegato = CorrectLegato_Eight5(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Eight5(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Sixteen5:
-                                            is_Islegato = CorrectLegato_Sixteen5(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Sixteen5(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Thirtytwo5:
-                                            is_Islegato = CorrectLegato_Thirtytwo5(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Thirtytwo5(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
 
                                         case NoteType.Eight7:
-                                            is_Islegato = CorrectLegato_Eight7(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Eight7(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Sixteen7:
-                                            is_Islegato = CorrectLegato_Sixteen7(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Sixteen7(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Thirtytwo7:
-                                            is_Islegato = CorrectLegato_Thirtytwo7(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Thirtytwo7(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Eight9:
-                                            is_Islegato = CorrectLegato_Eight9(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Eight9(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Sixteen9:
-                                            is_Islegato = CorrectLegato_Sixteen9(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Sixteen9(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         case NoteType.Thirtytwo9:
-                                            is_Islegato = CorrectLegato_Thirtytwo9(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
+                                            is_legato = CorrectLegato_Thirtytwo9(dic_Handmidi, Legato_Hands, ly, note, out_ticks);
                                             break;
                                         default:
                                             break;
@@ -1044,7 +1044,7 @@ namespace AnasysSheet
                             // Quarternote halved, and every hand MidiNote at a member tick gets
                             // the member's NoteType as its Notetype. Those notes then fail the
                             // Notetype == 0 test at line 890 and are not handled again.
-                            if (is_Islegato)
+                            if (is_legato)
                             {
                                 var ls = Legato_Hands[Legato_Hands.Count - 1];
                                 foreach (var n in ls)
@@ -1069,7 +1069,7 @@ namespace AnasysSheet
                             }
 
                         }
-                        if (is_Islegato)
+                        if (is_legato)
                         {
                             var ls = Legato_Hands[Legato_Hands.Count - 1];
                             foreach (var n in ls)
@@ -1116,58 +1116,58 @@ namespace AnasysSheet
                     // searches the grid, and the time set here is never read again.
                     time = note.StartTime;
                     int b_time = Get_Bar(note.Barid).StartTime;
-                    var is_Islegato = false;
+                    var is_legato = false;
                     var notetype = NoteType.NullNote;
                     var LY_Ticks_List = initLY_Ticks(note.Numerator * out_ticks * 4 / note.Denominator, out_ticks);
                     lt = LY_Ticks_List;
                     foreach (var ly in LY_Ticks_List)
                     {
                         notetype = ly.notetype;
-                        foreach (var poistion in ly.times)
+                        foreach (var position in ly.times)
                         {
-                            if ((b_time + poistion == note.StartTime))
+                            if ((b_time + position == note.StartTime))
                             {
                                 switch (ly.notetype)
                                 {
                                     case NoteType.Quarter3:
-                                        is_Islegato = CorrectLegato_Quarter3(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Quarter3(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Eight3:
-                                        is_Islegato = CorrectLegato_Eight3(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Eight3(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Sixteen3:
-                                        is_Islegato = CorrectLegato_Sixteen3(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Sixteen3(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Thirtytwo3:
-                                        is_Islegato = CorrectLegato_Thirtytwo3(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Thirtytwo3(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Eight5:
-                                        is_Islegato = CorrectLegato_Eight5(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Eight5(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Sixteen5:
-                                        is_Islegato = CorrectLegato_Sixteen5(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Sixteen5(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Thirtytwo5:
-                                        is_Islegato = CorrectLegato_Thirtytwo5(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Thirtytwo5(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
 
                                     case NoteType.Eight7:
-                                        is_Islegato = CorrectLegato_Eight7(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Eight7(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Sixteen7:
-                                        is_Islegato = CorrectLegato_Sixteen7(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Sixteen7(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Thirtytwo7:
-                                        is_Islegato = CorrectLegato_Thirtytwo7(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Thirtytwo7(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Eight9:
-                                        is_Islegato = CorrectLegato_Eight9(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Eight9(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Sixteen9:
-                                        is_Islegato = CorrectLegato_Sixteen9(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Sixteen9(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     case NoteType.Thirtytwo9:
-                                        is_Islegato = CorrectLegato_Thirtytwo9(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
+                                        is_legato = CorrectLegato_Thirtytwo9(dic_Footmidi, Legato_Foots, ly, note, out_ticks);
                                         break;
                                     default:
                                         break;
@@ -1175,7 +1175,7 @@ namespace AnasysSheet
                             }
 
                         }
-                        if (is_Islegato)
+                        if (is_legato)
                         {
                             var lss = Legato_Foots[Legato_Foots.Count - 1];
                             foreach (var n in lss)
@@ -1196,7 +1196,7 @@ namespace AnasysSheet
                             break;
                         }
                     }
-                    if (is_Islegato)
+                    if (is_legato)
                     {
                         var lss = Legato_Foots[Legato_Foots.Count - 1];
                         foreach (var n in lss)
@@ -1467,13 +1467,13 @@ namespace AnasysSheet
                             var note = lis[j];
                             if (note.Notetype != -2)
                             {
-                                var tipe = note.Notetype;
+                                var length = note.Notetype;
                                 double sticks = 0;
                                 // Tuplet copies take their length from Duration rather than
                                 // Notetype.
                                 if (note.Number == -2)
                                 {
-                                    tipe = note.Duration;
+                                    length = note.Duration;
                                 }
                                 var et_sticks = 0;
                                 if (j + 1 >= lis.Count)
@@ -1482,18 +1482,18 @@ namespace AnasysSheet
                                     // whole Quarternote steps, not from the bar start. Example at
                                     // 480 ticks: a note at 1700 gives 4 * 480 = 1920.
                                     et_sticks = bar.Quarternote * ((note.StartTime) / (bar.Quarternote) + 1);
-                                    sticks = et_sticks - (tipe + note.StartTime);
+                                    sticks = et_sticks - (length + note.StartTime);
                                 }
                                 else
                                 {
                                     // The gap is divided by Out_Ticks to pick the rest kind; a gap
                                     // that is no listed fraction gives NullNote.
-                                    sticks = lis[j + 1].StartTime - note.StartTime - tipe;
+                                    sticks = lis[j + 1].StartTime - note.StartTime - length;
                                 }
                                 if (sticks > 0)
                                 {
-                                    var asn = new Note(-1, GetNullNoteTypeByticks(sticks / Out_Ticks), tipe + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
-                                    Normal_Hands_Restsymbol.Add(asn);
+                                    var rest = new Note(-1, GetNullNoteTypeByQuarters(sticks / Out_Ticks), length + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
+                                    Normal_Hands_Restsymbol.Add(rest);
                                 }
                             }
                         }
@@ -1515,28 +1515,28 @@ namespace AnasysSheet
                             var note = lis2[j];
                             if (note.Notetype != -2)
                             {
-                                var tipe = note.Notetype;
+                                var length = note.Notetype;
                                 double sticks = 0;
                                 // Tuplet copies take their length from Duration rather than
                                 // Notetype, as for hands.
                                 if (note.Number == -2)
                                 {
-                                    tipe = note.Duration;
+                                    length = note.Duration;
                                 }
                                 var et_sticks = 0;
                                 if (j + 1 >= lis2.Count)
                                 {
                                     et_sticks = bar.Quarternote * ((note.StartTime) / (bar.Quarternote) + 1);
-                                    sticks = et_sticks - (tipe + note.StartTime);
+                                    sticks = et_sticks - (length + note.StartTime);
                                 }
                                 else
                                 {
-                                    sticks = lis2[j + 1].StartTime - note.StartTime - tipe;
+                                    sticks = lis2[j + 1].StartTime - note.StartTime - length;
                                 }
                                 if (sticks > 0)
                                 {
-                                    var asn = new Note(-1, GetNullNoteTypeByticks(sticks / Out_Ticks), tipe + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
-                                    Normal_Foots_Restsymbol.Add(asn);
+                                    var rest = new Note(-1, GetNullNoteTypeByQuarters(sticks / Out_Ticks), length + note.StartTime, -1, bar.Bar_id, bar.Numerator, Out_Ticks, 0, 0, 0, 4);
+                                    Normal_Foots_Restsymbol.Add(rest);
                                 }
                             }
                         }
@@ -1562,12 +1562,12 @@ namespace AnasysSheet
                     if ((dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
 
-                        if ((first_element.Compare(N_pre) && thrid_element.Compare(N_next)))
+                        if ((first_element.Compare(N_pre) && third_element.Compare(N_next)))
                         {
                             is_legato = true;
                         }
@@ -1575,43 +1575,43 @@ namespace AnasysSheet
                     else if ((dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
                         // First two filled: the next note must be at least 4 * ticks / 3 after
                         // slot 1. N_next null is tested before its StartTime is read.
-                        if ((first_element.Compare(N_pre) && N_next == null) || (first_element.Compare(N_pre) && N_next.StartTime - sencond_element.StartTime >= (4 * ticks / 3)))
+                        if ((first_element.Compare(N_pre) && N_next == null) || (first_element.Compare(N_pre) && N_next.StartTime - second_element.StartTime >= (4 * ticks / 3)))
                         {
                             is_legato = true;
                         }
                     }
                     else if ((!dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
                         // Last two filled: needs slot 2 straight after slot 1 and at least 2 *
                         // ticks / 3 of space before slot 1.
-                        if ((thrid_element.Compare(N_next) && N_pre == null) || (thrid_element.Compare(N_next) && sencond_element.StartTime - N_pre.StartTime > 2 * ticks / 3))
+                        if ((third_element.Compare(N_next) && N_pre == null) || (third_element.Compare(N_next) && second_element.StartTime - N_pre.StartTime > 2 * ticks / 3))
                         {
                             is_legato = true;
                         }
                     }
                     else if ((dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        if ((N_next == null || N_next.StartTime - sencond_element.StartTime >= (4 * ticks / 3)))
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
+                        if ((N_next == null || N_next.StartTime - second_element.StartTime >= (4 * ticks / 3)))
                         {
-                            if (N_pre == null || sencond_element.StartTime - N_pre.StartTime >= (2 * ticks / 3))
+                            if (N_pre == null || second_element.StartTime - N_pre.StartTime >= (2 * ticks / 3))
                             {
                                 // Bar start is worked out as (Barid - 1) * num * ticks, which
                                 // holds only while every bar before has the same length in whole
                                 // quarters.
-                                int index = (sencond_element.Barid - 1) * num * ticks + (sencond_element.Quarterid + 1) * ticks;
-                                var f = index - sencond_element.StartTime;
+                                int index = (second_element.Barid - 1) * num * ticks + (second_element.Quarterid + 1) * ticks;
+                                var f = index - second_element.StartTime;
                                 if (f == 2 * (2 * ticks / 3))
                                 {
                                     is_legato = true;
@@ -1623,25 +1623,25 @@ namespace AnasysSheet
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
                         var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
                         // Slots 0 and 2 filled: a triplet only if slot 2 is the first note's
                         // successor.
-                        if (N_next.Compare(thrid_element))
+                        if (N_next.Compare(third_element))
                         {
                             is_legato = true;
                         }
                     }
                     else if ((!dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, thrid_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, thrid_element);
-                        if ((N_next == null || N_next.StartTime - thrid_element.StartTime >= (2 * ticks / 3)))
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, third_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, third_element);
+                        if ((N_next == null || N_next.StartTime - third_element.StartTime >= (2 * ticks / 3)))
                         {
-                            if ((N_pre == null || thrid_element.StartTime - N_pre.StartTime >= (4 * ticks / 3)))
+                            if ((N_pre == null || third_element.StartTime - N_pre.StartTime >= (4 * ticks / 3)))
                             {
-                                int index = (thrid_element.Barid - 1) * num * ticks + thrid_element.Quarterid * ticks;
-                                var f = index - thrid_element.StartTime;
+                                int index = (third_element.Barid - 1) * num * ticks + third_element.Quarterid * ticks;
+                                var f = index - third_element.StartTime;
                                 if (f == 2 * ticks / 3)
                                 {
                                     is_legato = true;
@@ -1661,8 +1661,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 // Q_id counts beats from the start of the piece, (Barid - 1) *
                                 // Numerator + Quarterid - 1; this too assumes equal bar lengths
@@ -1675,7 +1675,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _note = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _note = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_note);
                         }
                     }
@@ -1702,16 +1702,16 @@ namespace AnasysSheet
                     if ((dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
 
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var NNext = Get_Next_MidiNote_From_Dic(dic_midinote, thrid_element);
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
+                        var NNext = Get_Next_MidiNote_From_Dic(dic_midinote, third_element);
                         if (NNext != null)
                         {
-                            if (first_element.Compare(N_pre) && thrid_element.Compare(N_next) &&
-                            NNext.Quarterid != thrid_element.Quarterid)
+                            if (first_element.Compare(N_pre) && third_element.Compare(N_next) &&
+                            NNext.Quarterid != third_element.Quarterid)
                             {
                                 is_legato = true;
                             }
@@ -1722,7 +1722,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            if (first_element.Compare(N_pre) && thrid_element.Compare(N_next))
+                            if (first_element.Compare(N_pre) && third_element.Compare(N_next))
                             {
                                 is_legato = true;
                             }
@@ -1731,36 +1731,36 @@ namespace AnasysSheet
                     else if ((dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
                         // First two filled: the next note must be at least 2 * ticks / 3 after
                         // slot 1, which is 320 at 480 ticks.
-                        if ((first_element.Compare(N_pre) && N_next == null) || (first_element.Compare(N_pre) && (N_next.StartTime - sencond_element.StartTime >= (2 * ticks / 3))))
+                        if ((first_element.Compare(N_pre) && N_next == null) || (first_element.Compare(N_pre) && (N_next.StartTime - second_element.StartTime >= (2 * ticks / 3))))
                         {
                             is_legato = true;
                         }
                     }
                     else if ((!dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        if ((thrid_element.Compare(N_next) && N_pre == null) || (thrid_element.Compare(N_next) && sencond_element.StartTime - N_pre.StartTime > (ticks / 3)))
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
+                        if ((third_element.Compare(N_next) && N_pre == null) || (third_element.Compare(N_next) && second_element.StartTime - N_pre.StartTime > (ticks / 3)))
                         {
                             is_legato = true;
                         }
                     }
                     else if ((dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        if ((N_next == null || N_next.StartTime - sencond_element.StartTime >= (2 * ticks / 3)) && (N_pre == null || sencond_element.StartTime - N_pre.StartTime >= (ticks / 3)))
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
+                        if ((N_next == null || N_next.StartTime - second_element.StartTime >= (2 * ticks / 3)) && (N_pre == null || second_element.StartTime - N_pre.StartTime >= (ticks / 3)))
                         {
-                            int index = (sencond_element.Barid - 1) * num * ticks + sencond_element.Quarterid * ticks;
-                            var f = index - sencond_element.StartTime;
+                            int index = (second_element.Barid - 1) * num * ticks + second_element.Quarterid * ticks;
+                            var f = index - second_element.StartTime;
                             if (f == (2 * ticks / 3))
                             {
                                 is_legato = true;
@@ -1770,15 +1770,15 @@ namespace AnasysSheet
                     else if ((!dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
                         var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
                         // N_next is not null-checked here; the third slot is filled, so a
                         // following tick exists unless the dictionary order differs from tick
                         // order.
-                        if (N_next.Compare(thrid_element))
+                        if (N_next.Compare(third_element))
                         {
                             var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, first_element);
-                            var N_next2 = Get_Next_MidiNote_From_Dic(dic_midinote, thrid_element);
+                            var N_next2 = Get_Next_MidiNote_From_Dic(dic_midinote, third_element);
                             is_legato = true;
                             if (N_pre != null)
                             {
@@ -1801,12 +1801,12 @@ namespace AnasysSheet
                     }
                     else if ((dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, thrid_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, thrid_element);
-                        if (N_next == null || N_next.StartTime - thrid_element.StartTime >= (ticks / 3))
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, third_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, third_element);
+                        if (N_next == null || N_next.StartTime - third_element.StartTime >= (ticks / 3))
                         {
-                            if (N_pre == null || thrid_element.StartTime - N_pre.StartTime >= (2 * ticks / 3))
+                            if (N_pre == null || third_element.StartTime - N_pre.StartTime >= (2 * ticks / 3))
                             {
                                 is_legato = true;
                             }
@@ -1820,8 +1820,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -1830,7 +1830,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -1855,12 +1855,12 @@ namespace AnasysSheet
                     if ((dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
 
-                        if (first_element.Compare(N_pre) && thrid_element.Compare(N_next))
+                        if (first_element.Compare(N_pre) && third_element.Compare(N_next))
                         {
                             is_legato = true;
                         }
@@ -1868,34 +1868,34 @@ namespace AnasysSheet
                     else if ((dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        if ((first_element.Compare(N_pre) && N_next == null) || (first_element.Compare(N_pre) && (N_next.StartTime - sencond_element.StartTime >= (ticks / 3))))
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
+                        if ((first_element.Compare(N_pre) && N_next == null) || (first_element.Compare(N_pre) && (N_next.StartTime - second_element.StartTime >= (ticks / 3))))
                         {
                             is_legato = true;
                         }
                     }
                     else if ((!dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        if ((thrid_element.Compare(N_next) && N_pre == null) || (thrid_element.Compare(N_next) && sencond_element.StartTime - N_pre.StartTime > (ticks / 6)))
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
+                        if ((third_element.Compare(N_next) && N_pre == null) || (third_element.Compare(N_next) && second_element.StartTime - N_pre.StartTime > (ticks / 6)))
                         {
                             is_legato = true;
                         }
                     }
                     else if ((dic_midinote.ContainsKey(ly.times[1] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[0] + _start_time)) && (!dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var sencond_element = dic_midinote[ly.times[1] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, sencond_element);
-                        if ((N_next == null || N_next.StartTime - sencond_element.StartTime >= (ticks / 3)) && (N_pre == null || sencond_element.StartTime - N_pre.StartTime >= (ticks / 6)))
+                        var second_element = dic_midinote[ly.times[1] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, second_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, second_element);
+                        if ((N_next == null || N_next.StartTime - second_element.StartTime >= (ticks / 3)) && (N_pre == null || second_element.StartTime - N_pre.StartTime >= (ticks / 6)))
                         {
-                            int index = (sencond_element.Barid - 1) * num * ticks + sencond_element.Quarterid * ticks;
-                            var f = index - sencond_element.StartTime;
+                            int index = (second_element.Barid - 1) * num * ticks + second_element.Quarterid * ticks;
+                            var f = index - second_element.StartTime;
                             if (f == (ticks / 3))
                             {
                                 is_legato = true;
@@ -1911,20 +1911,20 @@ namespace AnasysSheet
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
                         var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        if (N_next.Compare(thrid_element))
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        if (N_next.Compare(third_element))
                         {
                             is_legato = true;
                         }
                     }
                     else if ((dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, thrid_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, thrid_element);
-                        if (N_next == null || N_next.StartTime - thrid_element.StartTime >= (ticks / 6))
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, third_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, third_element);
+                        if (N_next == null || N_next.StartTime - third_element.StartTime >= (ticks / 6))
                         {
-                            if (N_pre == null || thrid_element.StartTime - N_pre.StartTime >= (ticks / 3))
+                            if (N_pre == null || third_element.StartTime - N_pre.StartTime >= (ticks / 3))
                             {
                                 is_legato = true;
                             }
@@ -1938,8 +1938,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -1948,7 +1948,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -1983,20 +1983,20 @@ namespace AnasysSheet
                     {
                         var first_element = dic_midinote[ly.times[0] + _start_time][0];
                         var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        if (N_next.Compare(thrid_element))
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        if (N_next.Compare(third_element))
                         {
                             is_legato = true;
                         }
                     }
                     else if ((dic_midinote.ContainsKey(ly.times[2] + _start_time)))
                     {
-                        var thrid_element = dic_midinote[ly.times[2] + _start_time][0];
-                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, thrid_element);
-                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, thrid_element);
-                        if (N_next == null || N_next.StartTime - thrid_element.StartTime >= (ticks / 12))
+                        var third_element = dic_midinote[ly.times[2] + _start_time][0];
+                        var N_next = Get_Next_MidiNote_From_Dic(dic_midinote, third_element);
+                        var N_pre = Get_Pre_MidiNote_From_Dic(dic_midinote, third_element);
+                        if (N_next == null || N_next.StartTime - third_element.StartTime >= (ticks / 12))
                         {
-                            if (N_pre == null || thrid_element.StartTime - N_pre.StartTime >= (ticks / 6))
+                            if (N_pre == null || third_element.StartTime - N_pre.StartTime >= (ticks / 6))
                             {
                                 is_legato = true;
                             }
@@ -2010,8 +2010,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2020,7 +2020,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2044,33 +2044,33 @@ namespace AnasysSheet
                 if (ly.Compare(lyticks))
                 {
                     MidiNote first_element = null;
-                    MidiNote sencond_element = null;
-                    int time = 0;
+                    MidiNote second_element = null;
+                    int filled = 0;
                     for (int i = 1; i < ly.times.Count; i++)
                     {
-                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 0)
+                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 0)
                         {
                             first_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            filled++;
                         }
-                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 1)
+                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 1)
                         {
-                            sencond_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            second_element = dic_midinote[ly.times[i] + _start_time][0];
+                            filled++;
                         }
                     }
-                    if (time >= 2)
+                    if (filled >= 2)
                     {
                         var nn = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
                         // nn comes from the dictionary and cannot be null here, because the second
                         // slot is a later filled tick.
-                        if (nn.Compare(sencond_element))
+                        if (nn.Compare(second_element))
                         {
-                            var stick = sencond_element.StartTime - first_element.StartTime;
-                            var _ticks = 2 * ticks / 5;
+                            var stick = second_element.StartTime - first_element.StartTime;
+                            var unit = 2 * ticks / 5;
                             // Integer division sets the unit. Example at 480 ticks: unit 192;
                             // slots 192 and 576 are 384 apart, 2 units, so it matches.
-                            if (stick % _ticks == 0)
+                            if (stick % unit == 0)
                             {
                                 is_legato = true;
                             }
@@ -2084,8 +2084,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2094,7 +2094,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2118,30 +2118,30 @@ namespace AnasysSheet
                 if (ly.Compare(lyticks))
                 {
                     MidiNote first_element = null;
-                    MidiNote sencond_element = null;
-                    int time = 0;
+                    MidiNote second_element = null;
+                    int filled = 0;
                     for (int i = 1; i < ly.times.Count; i++)
                     {
-                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 0)
+                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 0)
                         {
                             first_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            filled++;
                         }
-                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 1)
+                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 1)
                         {
-                            sencond_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            second_element = dic_midinote[ly.times[i] + _start_time][0];
+                            filled++;
                         }
                     }
-                    if (time >= 2)
+                    if (filled >= 2)
                     {
                         var nn = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        if (nn.Compare(sencond_element))
+                        if (nn.Compare(second_element))
                         {
-                            var stick = sencond_element.StartTime - first_element.StartTime;
+                            var stick = second_element.StartTime - first_element.StartTime;
                             // Sixteen5 uses a ticks / 5 unit, 96 at 480 ticks.
-                            var _ticks = ticks / 5;
-                            if (stick % _ticks == 0)
+                            var unit = ticks / 5;
+                            if (stick % unit == 0)
                             {
                                 is_legato = true;
                             }
@@ -2155,8 +2155,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2165,7 +2165,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2189,30 +2189,30 @@ namespace AnasysSheet
                 if (ly.Compare(lyticks))
                 {
                     MidiNote first_element = null;
-                    MidiNote sencond_element = null;
-                    int time = 0;
+                    MidiNote second_element = null;
+                    int filled = 0;
                     for (int i = 1; i < ly.times.Count; i++)
                     {
-                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 0)
+                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 0)
                         {
                             first_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            filled++;
                         }
-                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 1)
+                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 1)
                         {
-                            sencond_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            second_element = dic_midinote[ly.times[i] + _start_time][0];
+                            filled++;
                         }
                     }
-                    if (time >= 2)
+                    if (filled >= 2)
                     {
                         var nn = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        if (nn.Compare(sencond_element))
+                        if (nn.Compare(second_element))
                         {
-                            var stick = sencond_element.StartTime - first_element.StartTime;
+                            var stick = second_element.StartTime - first_element.StartTime;
                             // Thirtytwo5 uses a ticks / 10 unit, 48 at 480 ticks.
-                            var _ticks = ticks / 10;
-                            if (stick % _ticks == 0)
+                            var unit = ticks / 10;
+                            if (stick % unit == 0)
                             {
                                 is_legato = true;
                             }
@@ -2226,8 +2226,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2236,7 +2236,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2260,34 +2260,34 @@ namespace AnasysSheet
                 if (ly.Compare(lyticks))
                 {
                     MidiNote first_element = null;
-                    MidiNote sencond_element = null;
-                    int time = 0;
+                    MidiNote second_element = null;
+                    int filled = 0;
                     int unitnum = 0;
                     for (int i = 1; i < ly.times.Count; i++)
                     {
-                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 0)
+                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 0)
                         {
                             first_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            filled++;
                         }
-                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 1)
+                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 1)
                         {
-                            sencond_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            second_element = dic_midinote[ly.times[i] + _start_time][0];
+                            filled++;
                         }
-                        if (time >= 1 && time < 2)
+                        if (filled >= 1 && filled < 2)
                         {
                             unitnum += 1;
                         }
                     }
-                    if (time >= 2)
+                    if (filled >= 2)
                     {
                         var nn = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        if (nn.Compare(sencond_element))
+                        if (nn.Compare(second_element))
                         {
-                            var stick = sencond_element.StartTime - first_element.StartTime;
-                            var _ticks = 2 * ticks / 7;
-                            if (Math.Abs(stick - (_ticks * unitnum)) < 2)
+                            var stick = second_element.StartTime - first_element.StartTime;
+                            var unit = 2 * ticks / 7;
+                            if (Math.Abs(stick - (unit * unitnum)) < 2)
                             {
                                 is_legato = true;
                             }
@@ -2301,8 +2301,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2311,7 +2311,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2335,36 +2335,36 @@ namespace AnasysSheet
                 if (ly.Compare(lyticks))
                 {
                     MidiNote first_element = null;
-                    MidiNote sencond_element = null;
-                    int time = 0;
+                    MidiNote second_element = null;
+                    int filled = 0;
                     int unitnum = 0;
                     for (int i = 1; i < ly.times.Count; i++)
                     {
-                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 0)
+                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 0)
                         {
                             first_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            filled++;
                         }
-                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 1)
+                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 1)
                         {
-                            sencond_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            second_element = dic_midinote[ly.times[i] + _start_time][0];
+                            filled++;
                         }
-                        if (time >= 1 && time < 2)
+                        if (filled >= 1 && filled < 2)
                         {
                             unitnum += 1;
                         }
                     }
-                    if (time >= 2)
+                    if (filled >= 2)
                     {
                         var nn = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        if (nn.Compare(sencond_element))
+                        if (nn.Compare(second_element))
                         {
-                            var stick = sencond_element.StartTime - first_element.StartTime;
+                            var stick = second_element.StartTime - first_element.StartTime;
                             // Sixteen7 unit is ticks / 7, 68 at 480 ticks, so three steps build up
                             // a 2-tick shortfall and miss the tolerance.
-                            var _ticks = ticks / 7;
-                            if (Math.Abs(stick - (_ticks * unitnum)) < 2)
+                            var unit = ticks / 7;
+                            if (Math.Abs(stick - (unit * unitnum)) < 2)
                             {
                                 is_legato = true;
                             }
@@ -2378,8 +2378,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2388,7 +2388,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2412,35 +2412,35 @@ namespace AnasysSheet
                 if (ly.Compare(lyticks))
                 {
                     MidiNote first_element = null;
-                    MidiNote sencond_element = null;
-                    int time = 0;
+                    MidiNote second_element = null;
+                    int filled = 0;
                     int unitnum = 0;
                     for (int i = 1; i < ly.times.Count; i++)
                     {
-                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 0)
+                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 0)
                         {
                             first_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            filled++;
                         }
-                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 1)
+                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 1)
                         {
-                            sencond_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            second_element = dic_midinote[ly.times[i] + _start_time][0];
+                            filled++;
                         }
-                        if (time >= 1 && time < 2)
+                        if (filled >= 1 && filled < 2)
                         {
                             unitnum += 1;
                         }
                     }
-                    if (time >= 2)
+                    if (filled >= 2)
                     {
                         var nn = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        if (nn.Compare(sencond_element))
+                        if (nn.Compare(second_element))
                         {
-                            var stick = sencond_element.StartTime - first_element.StartTime;
+                            var stick = second_element.StartTime - first_element.StartTime;
                             // Thirtytwo7 uses a ticks / 14 unit, 34 at 480 ticks.
-                            var _ticks = ticks / 14;
-                            if (Math.Abs(stick - (_ticks * unitnum)) < 2)
+                            var unit = ticks / 14;
+                            if (Math.Abs(stick - (unit * unitnum)) < 2)
                             {
                                 is_legato = true;
                             }
@@ -2454,8 +2454,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2464,7 +2464,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2488,35 +2488,35 @@ namespace AnasysSheet
                 if (ly.Compare(lyticks))
                 {
                     MidiNote first_element = null;
-                    MidiNote sencond_element = null;
-                    int time = 0;
+                    MidiNote second_element = null;
+                    int filled = 0;
                     int unitnum = 0;
                     for (int i = 1; i < ly.times.Count; i++)
                     {
-                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 0)
+                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 0)
                         {
                             first_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            filled++;
                         }
-                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 1)
+                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 1)
                         {
-                            sencond_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            second_element = dic_midinote[ly.times[i] + _start_time][0];
+                            filled++;
                         }
-                        if (time >= 1 && time < 2)
+                        if (filled >= 1 && filled < 2)
                         {
                             unitnum += 1;
                         }
                     }
-                    if (time >= 2)
+                    if (filled >= 2)
                     {
                         var nn = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        if (nn.Compare(sencond_element))
+                        if (nn.Compare(second_element))
                         {
-                            var stick = sencond_element.StartTime - first_element.StartTime;
+                            var stick = second_element.StartTime - first_element.StartTime;
                             // Eight9 uses a 4 * ticks / 9 unit, 213 at 480 ticks.
-                            var _ticks = 4 * ticks / 9;
-                            if (Math.Abs(stick - (_ticks * unitnum)) < 2)
+                            var unit = 4 * ticks / 9;
+                            if (Math.Abs(stick - (unit * unitnum)) < 2)
                             {
                                 is_legato = true;
                             }
@@ -2530,8 +2530,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2540,7 +2540,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2564,35 +2564,35 @@ namespace AnasysSheet
                 if (ly.Compare(lyticks))
                 {
                     MidiNote first_element = null;
-                    MidiNote sencond_element = null;
-                    int time = 0;
+                    MidiNote second_element = null;
+                    int filled = 0;
                     int unitnum = 0;
                     for (int i = 1; i < ly.times.Count; i++)
                     {
-                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 0)
+                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 0)
                         {
                             first_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            filled++;
                         }
-                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 1)
+                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 1)
                         {
-                            sencond_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            second_element = dic_midinote[ly.times[i] + _start_time][0];
+                            filled++;
                         }
-                        if (time >= 1 && time < 2)
+                        if (filled >= 1 && filled < 2)
                         {
                             unitnum += 1;
                         }
                     }
-                    if (time >= 2)
+                    if (filled >= 2)
                     {
                         var nn = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        if (nn.Compare(sencond_element))
+                        if (nn.Compare(second_element))
                         {
-                            var stick = sencond_element.StartTime - first_element.StartTime;
+                            var stick = second_element.StartTime - first_element.StartTime;
                             // Sixteen9 uses a 2 * ticks / 9 unit, 106 at 480 ticks.
-                            var _ticks = 2 * ticks / 9;
-                            if (Math.Abs(stick - (_ticks * unitnum)) < 2)
+                            var unit = 2 * ticks / 9;
+                            if (Math.Abs(stick - (unit * unitnum)) < 2)
                             {
                                 is_legato = true;
                             }
@@ -2606,8 +2606,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2616,7 +2616,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2640,35 +2640,35 @@ namespace AnasysSheet
                 if (ly.Compare(lyticks))
                 {
                     MidiNote first_element = null;
-                    MidiNote sencond_element = null;
-                    int time = 0;
+                    MidiNote second_element = null;
+                    int filled = 0;
                     int unitnum = 0;
                     for (int i = 1; i < ly.times.Count; i++)
                     {
-                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 0)
+                        if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 0)
                         {
                             first_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            filled++;
                         }
-                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && time == 1)
+                        else if (dic_midinote.ContainsKey(ly.times[i] + _start_time) && filled == 1)
                         {
-                            sencond_element = dic_midinote[ly.times[i] + _start_time][0];
-                            time++;
+                            second_element = dic_midinote[ly.times[i] + _start_time][0];
+                            filled++;
                         }
-                        if (time >= 1 && time < 2)
+                        if (filled >= 1 && filled < 2)
                         {
                             unitnum += 1;
                         }
                     }
-                    if (time >= 2)
+                    if (filled >= 2)
                     {
                         var nn = Get_Next_MidiNote_From_Dic(dic_midinote, first_element);
-                        if (nn.Compare(sencond_element))
+                        if (nn.Compare(second_element))
                         {
-                            var stick = sencond_element.StartTime - first_element.StartTime;
+                            var stick = second_element.StartTime - first_element.StartTime;
                             // Thirtytwo9 uses a ticks / 9 unit, 53 at 480 ticks.
-                            var _ticks = ticks / 9;
-                            if (Math.Abs(stick - (_ticks * unitnum)) < 2)
+                            var unit = ticks / 9;
+                            if (Math.Abs(stick - (unit * unitnum)) < 2)
                             {
                                 is_legato = true;
                             }
@@ -2682,8 +2682,8 @@ namespace AnasysSheet
                     {
                         if (dic_midinote.ContainsKey(t + _start_time))
                         {
-                            var midu_group = dic_midinote[t + _start_time];
-                            foreach (var m_n in midu_group)
+                            var midi_group = dic_midinote[t + _start_time];
+                            foreach (var m_n in midi_group)
                             {
                                 var note = new Note(m_n.Number, ly.notetype, m_n.StartTime, ((m_n.Barid - 1) * m_n.Numerator + (m_n.Quarterid - 1)),
                                 m_n.Barid, m_n.Numerator, ticks, m_n.Absolutetime, m_n.Leftorright, m_n.Velocity, 4);
@@ -2692,7 +2692,7 @@ namespace AnasysSheet
                         }
                         else
                         {
-                            var _n = new Note(-2, Get_Legtao_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
+                            var _n = new Note(-2, Get_Legato_NullType(ly.notetype), _start_time + t, 0, bid, num, ticks, 0, 0, 0, 4);
                             note_group.Add(_n);
                         }
                     }
@@ -2839,27 +2839,27 @@ namespace AnasysSheet
 
 
 
-            var Thetime = -1;
-            var Thebar = -1;
-            int _Q = 0;
+            var pre_quarterid = -1;
+            var pre_barid = -1;
+            int qnum = 0;
             foreach (var note in Original_notes)
             {
-                var nownote = Get_Bar(note.Barid);
+                var bar = Get_Bar(note.Barid);
 
                 // Quarterid is the 1-based beat within the bar. Example: a note at 5500 in a bar
                 // starting at 5280 with beat 240 gets 220 / 240 + 1 = 1.
-                note.Quarterid = (note.StartTime - nownote.StartTime) / nownote.Quarternote + 1;
+                note.Quarterid = (note.StartTime - bar.StartTime) / bar.Quarternote + 1;
                 // Qnum numbers the notes within their beat from 1.
-                if (note.Quarterid == Thetime && note.Barid == Thebar)
+                if (note.Quarterid == pre_quarterid && note.Barid == pre_barid)
                 {
-                    note.Qnum = ++_Q;
+                    note.Qnum = ++qnum;
                 }
                 else
                 {
-                    Thetime = note.Quarterid;
-                    Thebar = note.Barid;
-                    _Q = 0;
-                    note.Qnum = ++_Q;
+                    pre_quarterid = note.Quarterid;
+                    pre_barid = note.Barid;
+                    qnum = 0;
+                    note.Qnum = ++qnum;
                 }
             }
         }
@@ -2891,11 +2891,11 @@ namespace AnasysSheet
         private bool ReturnRealNormalNote(List<MidiNote> notelist, MidiNote note, int ticks)
         {
             var qtime = Get_Bar(note.Barid).StartTime + note.Quarterid * ticks;
-            var N = GetNextMidiNote(notelist, note);
-            if (N != null)
+            var next_note = GetNextMidiNote(notelist, note);
+            if (next_note != null)
             {
                 // 判断在小节内还是小节外
-                if (note.Quarterid != N.Quarterid)
+                if (note.Quarterid != next_note.Quarterid)
                 {
                     int dtime = qtime - note.StartTime;
                     if (dtime == 480 || dtime == 240 || dtime == 120 || dtime == 60 || dtime == 720 || dtime == 360 || dtime == 180)
@@ -2905,7 +2905,7 @@ namespace AnasysSheet
                 }
                 else
                 {
-                    int dtime = N.StartTime - note.StartTime;
+                    int dtime = next_note.StartTime - note.StartTime;
                     if (dtime == 480 || dtime == 240 || dtime == 120 || dtime == 60 || dtime == 720 || dtime == 360 || dtime == 180)
                     {
                         return true;
@@ -2930,14 +2930,14 @@ namespace AnasysSheet
         /// <returns></returns>
         private bool ReturnNoteTypeInYiYin(List<MidiNote> notelist, MidiNote note)
         {
-            var N = GetNextMidiNote(notelist, note);
-            if (N == null)
+            var next_note = GetNextMidiNote(notelist, note);
+            if (next_note == null)
             {
                 return false;
             }
             // The 30-tick limit is a fixed tick count and does not scale with the file's
             // resolution.
-            if (N.StartTime - note.StartTime < 30)
+            if (next_note.StartTime - note.StartTime < 30)
             {
                 return true;
             }
@@ -3129,7 +3129,7 @@ namespace AnasysSheet
             }
             // 特殊情况提前判断最后一个音是不是养养的音，如果是养养的最后一个，那么必须接住前面的那个节拍非养养的音，最后一个地方，一般是延长音
             var lastNote = notelist[notelist.Count - 1];
-            MidiNote pre_Yang = null;
+            MidiNote pre_grace = null;
             var legatolist = new List<Note>();
             foreach (var ms in notelist)
             {
@@ -3144,23 +3144,23 @@ namespace AnasysSheet
                             legatolist2.Add(note.Clone());
                         }
                         // A run with no later plain note gets null from AnalysisYMNotes, and
-                        // reading xx then throws.
-                        var xx = AnalysisYMNotes(notelist, legatolist2[0]);
-                        legatolist2[0] = new Note(xx.Number, NoteType.NullNote, xx.StartTime, 0, xx.Barid,
-                        xx.Numerator, Get_Bar(xx.Barid).Quarternote, xx.Absolutetime, xx.Leftorright,
-                        xx.Velocity, 4);
+                        // reading main_note then throws.
+                        var main_note = AnalysisYMNotes(notelist, legatolist2[0]);
+                        legatolist2[0] = new Note(main_note.Number, NoteType.NullNote, main_note.StartTime, 0, main_note.Barid,
+                        main_note.Numerator, Get_Bar(main_note.Barid).Quarternote, main_note.Absolutetime, main_note.Leftorright,
+                        main_note.Velocity, 4);
                         outnotes.Add(legatolist2);
                         legatolist.Clear();
                     }
                     continue;
                 }
-                if (pre_Yang == null)
+                if (pre_grace == null)
                 {
                     var note = new Note(ms.Number, NoteType.NullNote, ms.StartTime,
                     0, ms.Barid, ms.Numerator, Get_Bar(ms.Barid).Quarternote, ms.Absolutetime, ms.Leftorright, ms.Velocity, 4);
                     legatolist.Add(note);
                 }
-                else if ((ms.StartTime - pre_Yang.StartTime) <= 30)
+                else if ((ms.StartTime - pre_grace.StartTime) <= 30)
                 {
                     var note = new Note(ms.Number, NoteType.NullNote, ms.StartTime,
                     0, ms.Barid, ms.Numerator, Get_Bar(ms.Barid).Quarternote, ms.Absolutetime, ms.Leftorright, ms.Velocity, 4);
@@ -3173,19 +3173,19 @@ namespace AnasysSheet
                     {
                         legatolist2.Add(note.Clone());
                     }
-                    var xx = AnalysisYMNotes(notelist, legatolist2[0]);
-                    legatolist2[0] = new Note(xx.Number, NoteType.NullNote, xx.StartTime, 0, xx.Barid,
-                        xx.Numerator, Get_Bar(xx.Barid).Quarternote, xx.Absolutetime, xx.Leftorright,
-                        xx.Velocity, 4);
+                    var main_note = AnalysisYMNotes(notelist, legatolist2[0]);
+                    legatolist2[0] = new Note(main_note.Number, NoteType.NullNote, main_note.StartTime, 0, main_note.Barid,
+                        main_note.Numerator, Get_Bar(main_note.Barid).Quarternote, main_note.Absolutetime, main_note.Leftorright,
+                        main_note.Velocity, 4);
                     outnotes.Add(legatolist2);
                     legatolist.Clear();
                     var note_1 = new Note(ms.Number, NoteType.NullNote, ms.StartTime,
                     0, ms.Barid, ms.Numerator, Get_Bar(ms.Barid).Quarternote, ms.Absolutetime, ms.Leftorright, ms.Velocity, 4);
                     legatolist.Add(note_1);
                 }
-                // pre_Yang is only updated by grace notes, so plain notes between two graces do
+                // pre_grace is only updated by grace notes, so plain notes between two graces do
                 // not break a run; only the 30-tick gap does.
-                pre_Yang = ms;
+                pre_grace = ms;
             }
         }
         private MidiNote AnalysisYMNotes(List<MidiNote> notelist, Note note)
@@ -3276,7 +3276,7 @@ namespace AnasysSheet
                 }
                 if (isFreeBar)
                 {
-                    var tt = GetNullNoteTypeByticks(4d);
+                    var tt = GetNullNoteTypeByQuarters(4d);
                     var _note = new Note(-1, tt, bar.StartTime + (int)(bar.Numerator * 0.5 * bar.Quarternote),
                     -1, bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                     outnotelist.Add(_note);
@@ -3345,14 +3345,14 @@ namespace AnasysSheet
 
                             var typeid2 = -1;
 
-                            var tickszs = dtime;
-                            if (tickszs == 0)
+                            var rest_ticks = dtime;
+                            if (rest_ticks == 0)
                             {
-                                tickszs = ticks;
+                                rest_ticks = ticks;
                             }
                             // The gap is turned into a fraction of a quarter. Example at 480
                             // ticks: 240 gives 0.5, an eighth rest.
-                            var tip = GetNullNoteTypeByticks(tickszs / ticks);
+                            var tip = GetNullNoteTypeByQuarters(rest_ticks / ticks);
                             if (tip == NoteType.NullNote)
                             {
                                 // Gaps with no single rest kind are split by fixed tick values:
@@ -3360,12 +3360,12 @@ namespace AnasysSheet
                                 // rest. Other such gaps get no rest.
                                 if (dtime == 420)
                                 {
-                                    var tiptime = GetNullNoteTypeByticks((double)240 / ticks);
-                                    var tip2 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote,
+                                    var tiptype = GetNullNoteTypeByQuarters((double)240 / ticks);
+                                    var tip2 = new Note(typeid2, tiptype, bar.StartTime + i * bar.Quarternote,
                                     typeid2, bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(tip2);
-                                    tiptime = GetNullNoteTypeByticks((double)180 / ticks);
-                                    var tip4 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote + 240, typeid2,
+                                    tiptype = GetNullNoteTypeByQuarters((double)180 / ticks);
+                                    var tip4 = new Note(typeid2, tiptype, bar.StartTime + i * bar.Quarternote + 240, typeid2,
                                     bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
 
                                     outnotelist.Add(tip4);
@@ -3373,8 +3373,8 @@ namespace AnasysSheet
                                 else
                                     if (dtime == 600)
                                 {
-                                    var tiptime = GetNullNoteTypeByticks(1d);
-                                    var tip3 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote,
+                                    var tiptype = GetNullNoteTypeByQuarters(1d);
+                                    var tip3 = new Note(typeid2, tiptype, bar.StartTime + i * bar.Quarternote,
                                     typeid2, bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(tip3);
 
@@ -3382,12 +3382,12 @@ namespace AnasysSheet
                                 else
                                     if (dtime == 300)
                                 {
-                                    var tiptime = GetNullNoteTypeByticks((double)240 / ticks);
-                                    var tip2 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote,
+                                    var tiptype = GetNullNoteTypeByQuarters((double)240 / ticks);
+                                    var tip2 = new Note(typeid2, tiptype, bar.StartTime + i * bar.Quarternote,
                                     typeid2, bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(tip2);
-                                    tiptime = GetNullNoteTypeByticks((double)60 / ticks);
-                                    var tip4 = new Note(typeid2, tiptime, bar.StartTime + i * bar.Quarternote + 240, typeid2,
+                                    tiptype = GetNullNoteTypeByQuarters((double)60 / ticks);
+                                    var tip4 = new Note(typeid2, tiptype, bar.StartTime + i * bar.Quarternote + 240, typeid2,
                                     bar.Bar_id, bar.Numerator, bar.Quarternote, 0, 0, 0, 4);
                                     outnotelist.Add(tip4);
                                 }
@@ -3509,7 +3509,7 @@ namespace AnasysSheet
 
         private MidiNote GetPreMidiNote(List<MidiNote> tracknotes, MidiNote now)
         {
-            MidiNote nnote = null;
+            MidiNote pre_note = null;
             foreach (var note in tracknotes)
             {
                 if (note.Notetype != -2)
@@ -3518,17 +3518,17 @@ namespace AnasysSheet
                     {
                         break;
                     }
-                    nnote = note;
+                    pre_note = note;
                 }
             }
-            return nnote;
+            return pre_note;
         }
         /// <summary>
         /// Maps a tuplet kind to the rest kind used for its empty slots.
         /// </summary>
-        private NoteType Get_Legtao_NullType(NoteType LegtaoType)
+        private NoteType Get_Legato_NullType(NoteType LegatoType)
         {
-            switch (LegtaoType)
+            switch (LegatoType)
             {
                 case NoteType.Quarter3:
                     return NoteType.NullQuarterNote;
@@ -3558,7 +3558,7 @@ namespace AnasysSheet
         /// </summary>
         /// <param name="note"></param>
         /// <returns></returns>
-        private bool Is_Legtao_Type(Note note)
+        private bool Is_Legato_Type(Note note)
         {
             // 如果是养养的
             if (note.Noteid == -2)
@@ -3639,46 +3639,46 @@ namespace AnasysSheet
         /// Same idea for rests, with the length given in quarters. 0 also maps to a quarter rest,
         /// and unlisted values give NullNote.
         /// </summary>
-        private NoteType GetNullNoteTypeByticks(double tics)
+        private NoteType GetNullNoteTypeByQuarters(double quarters)
         {
             NoteType type = NoteType.NullNote;
-            if (tics == 4)
+            if (quarters == 4)
             {
                 type = NoteType.NullWholeNote;
             }
-            else if (tics == 2)
+            else if (quarters == 2)
             {
                 type = NoteType.NullHalfNote;
             }
-            else if (tics == 1)
+            else if (quarters == 1)
             {
                 type = NoteType.NullQuarterNote;
             }
-            else if (tics == 1.5)
+            else if (quarters == 1.5)
             {
                 type = NoteType.NullQuarterDotNote;
             }
-            else if (tics == 0.5)
+            else if (quarters == 0.5)
             {
                 type = NoteType.NullEightNote;
             }
-            else if (tics == 0.75)
+            else if (quarters == 0.75)
             {
                 type = NoteType.NullEightDotNote;
             }
-            else if (tics == 0.25)
+            else if (quarters == 0.25)
             {
                 type = NoteType.NullSixteenNote;
             }
-            else if (tics == 0.375)
+            else if (quarters == 0.375)
             {
                 type = NoteType.NullSixteenDotNote;
             }
-            else if (tics == 0.125)
+            else if (quarters == 0.125)
             {
                 type = NoteType.NullThirtytwoNote;
             }
-            else if (tics == 0)
+            else if (quarters == 0)
             {
                 type = NoteType.NullQuarterNote;
             }
@@ -3759,7 +3759,7 @@ namespace AnasysSheet
         }
         private Note GetPreNote(List<Note> notelist, Note now)
         {
-            Note nnote = null;
+            Note pre_note = null;
             foreach (var note in notelist)
             {
                 if (note.Noteid == now.Noteid && note.Starttime == now.Starttime)
@@ -3770,11 +3770,11 @@ namespace AnasysSheet
                 {
                     if (note.Starttime != now.Starttime && note.Q_id == now.Q_id)
                     {
-                        nnote = note;
+                        pre_note = note;
                     }
                 }
             }
-            return nnote;
+            return pre_note;
         }
         /// <summary>
         /// Next note after now in the same beat (Q_id) that starts at a different tick.
