@@ -15,7 +15,7 @@ namespace AnasysSheet
         private int out_tempo;
 
         /// <summary>
-        /// 非养养音符格式
+        /// 连音音符格式
         /// </summary>
         private List<LY_Ticks> lt = new List<LY_Ticks>();
 
@@ -244,7 +244,7 @@ namespace AnasysSheet
             {
                 Original_Time.Add(tls.Clone());
             }
-            // 设置非养养音符格式
+            // 设置连音音符格式
             initLY_Ticks(midifile.Quarternote);
 
             // InitData clears every output list before the bars and the hand and foot split are
@@ -254,7 +254,7 @@ namespace AnasysSheet
             // filled above. ResetAbsolutetime and SplitHandFoot both look bars up through Get_Bar,
             // so it must also run before them.
             InitBars();
-            // 先根据temposacle修改tempolist和midinotes的时间轴
+            // 先根据temposcale修改tempolist和midinotes的时间轴
             ResetAbsolutetime(temposcale);
             // Playback length is the absolute time of the last note after tempo scaling, so it
             // reads from midinotes rather than Original_notes and must come after
@@ -266,7 +266,7 @@ namespace AnasysSheet
             // copies, so the marks live only on the current list.
             SplitHandFoot(midinotes, Normal_Hands, Legato_Hands, YY_Hands, Normal_Foots, Legato_Foots, YY_Foots);
         
-            // 添加左右手视息
+            // 添加左右手信息
             foreach (var note in Normal_Hands)
             {
                 if (HandtipList.ContainsKey(note.Starttime))
@@ -300,10 +300,10 @@ namespace AnasysSheet
             }
         }
 
-        // 根据规定的温度比例，变换tempolist，And midinotes的时间轴会跟随变化
+        // 根据规定的速度比例，变换tempolist，And midinotes的时间轴会跟随变化
         public void ChangeTempo(float temposcale = 1.0f)
         {
-            // 先根据temposacle修改tempolist和midinotes的时间轴
+            // 先根据temposcale修改tempolist和midinotes的时间轴
             ResetAbsolutetime(temposcale);
             _Time_Length = midinotes.Count == 0 ? 0 : (int)midinotes[midinotes.Count - 1].Absolutetime;
             // The beat grid is rebuilt, not just retimed, so any Timesignal objects a caller kept
@@ -363,7 +363,7 @@ namespace AnasysSheet
             // 重新设置midinotes中的绝对值，分段来计算绝对值
             for (int i = 0; i < tempolist.Count; i++)
             {
-                // 获取温度节点的起始时刻
+                // 获取速度节点的起始时刻
                 var st = tempolist[i].Starttime;
                 var end = 0;
                 // The last tempo segment runs to the last note's start tick; with no notes there
@@ -391,7 +391,7 @@ namespace AnasysSheet
             // 重新设置小节的绝对值
             for (int i = 0; i < tempolist.Count; i++)
             {
-                // 获取温度节点的起始时刻
+                // 获取速度节点的起始时刻
                 var st = tempolist[i].Starttime;
                 var end = 0;
                 if (i + 1 >= tempolist.Count)
@@ -454,7 +454,7 @@ namespace AnasysSheet
             // 重新设置小节的绝对值
             for (int i = 0; i < tempolist.Count; i++)
             {
-                // 获取温度节点的起始时刻
+                // 获取速度节点的起始时刻
                 var st = tempolist[i].Starttime;
                 var end = 0;
                 if (i + 1 >= tempolist.Count)
@@ -493,7 +493,7 @@ namespace AnasysSheet
             YY_Foots_Notes.Clear();
         }
 
-        // 设置非养养音符格式
+        // 设置连音音符格式
         private void initLY_Ticks(int ticks)
         {
             lt.Clear();
@@ -687,7 +687,7 @@ namespace AnasysSheet
                 lt.Add(ly);
             }
         }
-        // 将小节分割成非养养音符格式
+        // 将小节分割成连音音符格式
         private List<LY_Ticks> initLY_Ticks(int bar_time, int ticks)
         {
             List<LY_Ticks> Ticks_List = new List<LY_Ticks>();
@@ -951,7 +951,7 @@ namespace AnasysSheet
             // 一个dic存同样时间的音符&&动作
             Dictionary<int, List<MidiNote>> dic_Handmidi = new Dictionary<int, List<MidiNote>>();
             Dictionary<int, List<MidiNote>> dic_Footmidi = new Dictionary<int, List<MidiNote>>();
-            // 分离普通音符和非养养的音符
+            // 分离普通音符和非倚音的音符
             ChangeMidinote2Dic(notelist_hand, dic_Handmidi);
             ChangeMidinote2Dic(notelist_foot, dic_Footmidi);
             // 手音符分离
@@ -1043,7 +1043,7 @@ namespace AnasysSheet
                             // On a match, the newest group's members in x/8 bars get their
                             // Quarternote halved, and every hand MidiNote at a member tick gets
                             // the member's NoteType as its Notetype. Those notes then fail the
-                            // Notetype == 0 test at line 890 and are not handled again.
+                            // Notetype == 0 test above and are not handled again.
                             if (is_legato)
                             {
                                 var ls = Legato_Hands[Legato_Hands.Count - 1];
@@ -1545,7 +1545,7 @@ namespace AnasysSheet
             }
         }
 
-        #region 养养音符纠正
+        #region 连音音符纠正
         // Quarter3类型的纠正
         private bool CorrectLegato_Quarter3(Dictionary<int, List<MidiNote>> dic_midinote, List<List<Note>> legato_note, LY_Ticks lyticks, MidiNote nownote, int ticks)
         {
@@ -2923,7 +2923,7 @@ namespace AnasysSheet
             return false;
         }
         /// <summary>
-        /// 判断是否是一音音符
+        /// 判断是否是倚音音符
         /// </summary>
         /// <param name="notelist"></param>
         /// <param name="note"></param>
@@ -2983,7 +2983,7 @@ namespace AnasysSheet
             return nt;
         }
 
-        /// 分离普通音符和非养养的音符
+        /// 分离普通音符和非倚音的音符
         private void ChangeMidinote2Dic(List<MidiNote> notelist, Dictionary<int, List<MidiNote>> dic)
         {
             int time = -1;
@@ -3127,7 +3127,7 @@ namespace AnasysSheet
             {
                 return;
             }
-            // 特殊情况提前判断最后一个音是不是养养的音，如果是养养的最后一个，那么必须接住前面的那个节拍非养养的音，最后一个地方，一般是延长音
+            // 特殊情况提前判断最后一个音是不是倚音，如果是倚音的最后一个，那么必须接住前面的那个节拍非倚音的音，最后一个地方，一般是延长音
             var lastNote = notelist[notelist.Count - 1];
             MidiNote pre_grace = null;
             var legatolist = new List<Note>();
@@ -3135,7 +3135,7 @@ namespace AnasysSheet
             {
                 if (ms.Notetype != -2)
                 {
-                    // 养养音的最后一个
+                    // 倚音的最后一个
                     if (ms.StartTime == lastNote.StartTime && legatolist.Count > 0)
                     {
                         var legatolist2 = new List<Note>();
@@ -3554,13 +3554,13 @@ namespace AnasysSheet
             return NoteType.NullNote;
         }
         /// <summary>
-        /// 返回是否是养养该有的类型
+        /// 返回是否是连音该有的类型
         /// </summary>
         /// <param name="note"></param>
         /// <returns></returns>
         private bool Is_Legato_Type(Note note)
         {
-            // 如果是养养的
+            // 如果是连音的
             if (note.Noteid == -2)
             {
                 return true;
