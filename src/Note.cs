@@ -243,7 +243,6 @@ namespace AnasysSheet
 			mydata["Noteid"]=this.Noteid;
 			mydata["Numerator"]=this.Numerator;
 			mydata["Q_id"]= this.Q_id;
-			mydata["Numerator"]=	this.Numerator;
 			mydata["Quarternote"]=this.Quarternote;
 			mydata["Type"]= (int)this.Type;
 			mydata["Velocity"]= this.Velocity;
@@ -268,7 +267,6 @@ namespace AnasysSheet
 			node.noteid = this.Noteid;
 			node.numerator = this.Numerator;
 			node.q_id = this.Q_id;
-			node.numerator = this.Numerator;
 			node.quarternote = this.Quarternote;
 			node.type = this.Type;
 			node.velocity = this.Velocity;
