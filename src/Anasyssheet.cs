@@ -958,9 +958,8 @@ namespace AnasysSheet
             int time = -1;
             foreach (var note in notelist_hand)
             {
-                // The second condition adds nothing once Notetype is 0; only notes marked plain go
-                // on.
-                if (note.Notetype == 0 && note.Notetype != -2)
+                // Only notes marked plain go on.
+                if (note.Notetype == 0)
                 {
                     int b_time = Get_Bar(note.Barid).StartTime;
                     // A note with the same tick as the previous plain hand note is a chord member
@@ -1110,7 +1109,7 @@ namespace AnasysSheet
             time = -1;
             foreach (var note in notelist_foot)
             {
-                if (note.Notetype == 0 && note.Notetype != -2)
+                if (note.Notetype == 0)
                 {
                     // Feet do not have the chord shortcut that hands have: every plain foot note
                     // searches the grid, and the time set here is never read again.
